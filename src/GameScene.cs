@@ -89,7 +89,7 @@ public class GameScene : MonoBehaviour
 
         string filePath = "";
 
-        if (gm == GameMode.GM_NORMAL || gm == GameMode.GM_MULTI)
+        if (gm == GameMode.GM_STAGE || gm == GameMode.GM_MULTI)
             filePath = "Json/mapData/" + stageNumber.ToString();
         if (gm == GameMode.GM_CHALLENGE)
             filePath = "Json/mapData/challenge";
@@ -225,7 +225,7 @@ public class GameScene : MonoBehaviour
                     if (tmpObject.GetComponent<ItemObject>() != null)
                     {
                         var tmpItemObject = tmpObject.GetComponent<ItemObject>();
-                        if (tmpObject.GetComponent<ItemObject>().type == ItemType.COIN)
+                        if (tmpObject.GetComponent<ItemObject>().type == ItemObject.ItemType.coin)
                         {
                             tmpItemObject.itemIndex = itemCoinIndex;
                             itemCoinIndex++;

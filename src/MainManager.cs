@@ -12,7 +12,7 @@ public class MainManager : MonoSingleton<MainManager> {
     private int adsFullPoint;
     private int socialMedia;
     private bool adsVideoReady1 = true;
-    private bool adsVideoReady2;
+    private bool adsVideoReady2 = true;
     public List<string> InAppPriceList = new List<string>(){"buy", "buy", "buy", "buy", "buy", "buy"};
     public bool signIn;
 
@@ -29,6 +29,12 @@ public class MainManager : MonoSingleton<MainManager> {
 
     public void Init()
     {
+        if (Application.systemLanguage == SystemLanguage.Korean)
+            language = Consts.LANGUAGE.KR;
+        else if (Application.systemLanguage == SystemLanguage.Japanese)
+            language = Consts.LANGUAGE.JA;
+        else
+            language = Consts.LANGUAGE.EN;
     }
 
     protected override void Initialize()
@@ -38,6 +44,12 @@ public class MainManager : MonoSingleton<MainManager> {
         InitUserInfo();
 
         InitHardInfo();
+
+        if (isFirstTime)
+        {
+            WriteUserInfo();
+            WriteHardInfo();
+        }
 
         AudioManager.Instance.SetVolumeBGM(_hardInfo.sound_bgm ? 1f : 0);
         AudioManager.Instance.SetVolumeSFX(_hardInfo.sound_eff ? 1f : 0);

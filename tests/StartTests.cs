@@ -1,0 +1,138 @@
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+public class StartTests
+{
+    const string Agree = "VelrovoUtil/AgreeScene/AgreeScene";
+    const string Gdpr = "VelrovoUtil/GdprManager/GdprScene";
+
+    [Fact]
+    public void FirstStartWritesThePlayerFilesAndSecondStartReadsThem()
+    {
+        string data = Game.StartAt(MainScene.GetScenePath());
+        Assert.True(MonoSingleton<MainManager>.Instance.isFirstTime);
+        foreach (string file in new[] { "userInfo.json", "hardwareInfo.json", "uuid" })
+        {
+            Assert.True(File.Exists(Path.Combine(data, "Json", file)), file);
+        }
+        string uuid = File.ReadAllText(Path.Combine(data, "Json", "uuid"));
+        Assert.Equal(12, uuid.Length);
+
+        Game.StartAt(MainScene.GetScenePath(), data: data);
+        Assert.False(MonoSingleton<MainManager>.Instance.isFirstTime);
+        Assert.Equal(uuid, MonoSingleton<MainManager>.Instance.uuid);
+        Assert.True(MonoSingleton<MainManager>.Instance.GetHardWareInfo().sound_bgm);
+        Assert.True(MonoSingleton<MainManager>.Instance.GetHaveACar(0));
+    }
+
+    [Fact]
+    public void TextsFollowThePhoneLanguage()
+    {
+        Game.Start("ko_KR.UTF-8");
+        Host.Step(1 / 60f);
+        Assert.Equal(Consts.LANGUAGE.KR, MonoSingleton<MainManager>.Instance.language);
+        Assert.Equal("게임을 종료하시겠습니까?", MonoSingleton<TextManager>.Instance.GetText(TextList.APP_EXIT));
+
+        Game.Start("fr_FR.UTF-8");
+        Host.Step(1 / 60f);
+        Assert.Equal("Do you want to quit the game?", MonoSingleton<TextManager>.Instance.GetText(TextList.APP_EXIT));
+    }
+
+    [Fact]
+    public void IntroEndPicksTheNextScene()
+    {
+        Game.Start("ko_KR.UTF-8");
+        Game.RunUntil(() => Host.ActiveScene == Agree, 6f, "agreement scene");
+
+        Game.Start("en_US.UTF-8", consent: false);
+        Game.RunUntil(() => Host.ActiveScene == Gdpr, 6f, "GDPR scene");
+
+        Game.Start("ko_KR.UTF-8", consent: false);
+        MonoSingleton<MainManager>.Instance.SetAgreeKr(true);
+        Game.RunUntil(() => Host.ActiveScene == Gdpr, 6f, "GDPR scene after the agreement");
+
+        Game.Start("en_US.UTF-8");
+        Game.RunUntil(() => Host.ActiveScene == MainScene.GetScenePath(), 6f, "main scene");
+    }
+
+    [Theory]
+    [InlineData("DE", true, Gdpr)]
+    [InlineData("US", false, "Scene/Main")]
+    [InlineData("", true, Gdpr)]
+    public void GdprCheckAsksTheCountry(string country, bool popup, string scene)
+    {
+        using (HttpListener server = new HttpListener())
+        {
+            int port = 20000 + (int)(System.DateTime.Now.Ticks % 20000);
+            server.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            server.Start();
+            server.BeginGetContext(result =>
+            {
+                HttpListenerContext context = server.EndGetContext(result);
+                Thread.Sleep(300);
+                byte[] body = Encoding.UTF8.GetBytes(country);
+                context.Response.StatusCode = country.Length > 0 ? 200 : 500;
+                context.Response.OutputStream.Write(body, 0, body.Length);
+                context.Response.Close();
+            }, null);
+
+            Game.Start("en_US.UTF-8", consent: false, gdprUrl: "http://127.0.0.1:" + port + "/country");
+            Host.Step(1 / 60f);
+            Assert.True(GdprManager.Instance.isGdprIpChecking);
+            Game.RunUntil(() => !GdprManager.Instance.isGdprIpChecking, 5f, "country check", realTime: true);
+            Assert.Equal(popup, GdprManager.Instance.isGdprPopOn);
+            Game.RunUntil(() => Host.ActiveScene == scene, 6f, scene);
+        }
+    }
+
+    [Fact]
+    public void BackKeyReachesOnlyTheTopView()
+    {
+        Game.StartAt(MainScene.GetScenePath());
+        Host.KeyDown(KeyCode.Escape);
+        Host.Step(1 / 60f);
+        Host.KeyUp(KeyCode.Escape);
+        Host.Step(1 / 60f);
+        Assert.True(MonoSingleton<UIManager>.Instance.IsTopView(ExitGamePopup.GetViewName()));
+
+        Host.KeyDown(KeyCode.Escape);
+        Host.Step(1 / 60f);
+        Host.KeyUp(KeyCode.Escape);
+        Host.Step(1 / 60f);
+        Assert.True(MonoSingleton<UIManager>.Instance.IsTopView(MainView.GetViewName()));
+        Assert.Single(MonoSingleton<UIManager>.Instance.Views);
+    }
+
+    [Fact]
+    public void HideDeactivatesOrDestroysTheView()
+    {
+        Game.Start();
+        Host.Step(1 / 60f);
+        LoadingPopup kept = MonoSingleton<UIManager>.Instance.Show<LoadingPopup>();
+        MonoSingleton<UIManager>.Instance.Hide(LoadingPopup.GetViewName(), false);
+        LoadingPopup destroyed = MonoSingleton<UIManager>.Instance.Show<LoadingPopup>();
+        Assert.True(MonoSingleton<UIManager>.Instance.IsTopView(LoadingPopup.GetViewName()));
+        MonoSingleton<UIManager>.Instance.Hide(LoadingPopup.GetViewName(), true);
+        Host.Step(1 / 60f);
+
+        Assert.True(kept != null && !kept.gameObject.activeSelf);
+        Assert.True(destroyed == null);
+        Assert.True(MonoSingleton<UIManager>.Instance.IsTopView(IntroView.GetViewName()));
+    }
+
+    [Fact]
+    public void ResourceManagerServesACachedResourceAgain()
+    {
+        Game.Start();
+        ResourceManager resources = MonoSingleton<ResourceManager>.Instance;
+        TextAsset text = resources.Load<TextAsset>("Json/textData", true);
+        resources.AddResource(typeof(TextAsset).Name, "Json/cachedOnly", true, text);
+        Assert.Same(text, resources.Load<TextAsset>("Json/cachedOnly"));
+        resources.Cleanse();
+        Assert.Null(resources.Load<TextAsset>("Json/cachedOnly"));
+    }
+}
