@@ -110,6 +110,8 @@ public class MainView : ViewBase
         MonoSingleton<AudioManager>.Instance.PlayBGM("Sounds/BGM/Sn20");
 
         _isTimeReward = MonoSingleton<MainManager>.Instance.GetCanGetTimeReward();
+        if (_isTimeReward && MonoSingleton<MainManager>.Instance.GetTimeReward())
+            MonoSingleton<UIManager>.Instance.Show<EveryDayPopup>();
 
         MonoSingleton<MainManager>.Instance.SetVideoAds(true);
 

@@ -93,16 +93,12 @@ public class StartTests
     public void BackKeyReachesOnlyTheTopView()
     {
         Game.StartAt(MainScene.GetScenePath());
+        Assert.True(MonoSingleton<UIManager>.Instance.IsTopView(EveryDayPopup.GetViewName()));
         Host.KeyDown(KeyCode.Escape);
         Host.Step(1 / 60f);
         Host.KeyUp(KeyCode.Escape);
         Host.Step(1 / 60f);
-        Assert.True(MonoSingleton<UIManager>.Instance.IsTopView(ExitGamePopup.GetViewName()));
 
-        Host.KeyDown(KeyCode.Escape);
-        Host.Step(1 / 60f);
-        Host.KeyUp(KeyCode.Escape);
-        Host.Step(1 / 60f);
         Assert.True(MonoSingleton<UIManager>.Instance.IsTopView(MainView.GetViewName()));
         Assert.Single(MonoSingleton<UIManager>.Instance.Views);
     }
