@@ -66,6 +66,7 @@ public class GdprScene : MonoBehaviour
                     {
                         MonoSingleton<SceneLoader>.Instance.SceneLoad("VelrovoUtil/MoreManager/MoreScene", 0, GameMode.GM_STAGE, false, null);
                     }
+                    yield break;
                 }
             }
 
