@@ -4,7 +4,7 @@
  *   tap NAME | drag NAME DX DY | key KEYCODE | hold KEYCODE SECONDS | wait SECONDS | screen
  * It stops at the end of input or when the game quits.
  * Settings (arguments or environment): --data DIR (GAME_DATA), --gdpr-url URL (GDPR_URL),
- * --more-url URL (MORE_URL), --installed a,b (MORE_INSTALLED).
+ * --more-url URL (MORE_URL), --installed a,b (MORE_INSTALLED), --country CC (MORE_COUNTRY).
  */
 using System;
 using System.Collections.Concurrent;
@@ -24,7 +24,7 @@ public static class Program
     public static Dictionary<string, string> Settings(string[] args)
     {
         Dictionary<string, string> settings = new Dictionary<string, string>();
-        string[,] names = { { "--data", "GAME_DATA" }, { "--gdpr-url", "GDPR_URL" }, { "--more-url", "MORE_URL" }, { "--installed", "MORE_INSTALLED" } };
+        string[,] names = { { "--data", "GAME_DATA" }, { "--gdpr-url", "GDPR_URL" }, { "--more-url", "MORE_URL" }, { "--installed", "MORE_INSTALLED" }, { "--country", "MORE_COUNTRY" } };
         for (int i = 0; i < names.GetLength(0); i++)
         {
             string value = Environment.GetEnvironmentVariable(names[i, 1]);

@@ -22,22 +22,20 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            try
-            {
-                if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
-                {
-                    _bytes = File.ReadAllBytes(new Uri(url).LocalPath);
-                    _done = true;
-                }
-                else Task.Run(() => Fetch(url));
-            }
-            catch (Exception e) { Fail(e.Message); }
+            Task.Run(() => Fetch(url));
         }
 
+        // Like Unity's, the download never completes inside the constructor, file:// included.
         async Task Fetch(string url)
         {
             try
             {
+                if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
+                {
+                    _bytes = await File.ReadAllBytesAsync(new Uri(url).LocalPath, _cancel.Token);
+                    _done = true;
+                    return;
+                }
                 using HttpResponseMessage r = await Client.GetAsync(url, _cancel.Token);
                 byte[] body = await r.Content.ReadAsByteArrayAsync(_cancel.Token);
                 if (r.IsSuccessStatusCode) _bytes = body;
