@@ -132,6 +132,7 @@ public class FileManager : MonoSingleton<FileManager> {
 	public void WriteFile(string text,string path)
 	{
 		string url= Application.persistentDataPath;//这个是路径
+		Directory.CreateDirectory(Path.GetDirectoryName(url + path));
 		StreamWriter sw = new StreamWriter(url + path);//存储的文档路径
 		sw.Write(text);
 		sw.Flush();
