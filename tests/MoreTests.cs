@@ -80,11 +80,13 @@ public class MoreTests : IDisposable
         return _base + "list.json";
     }
 
-    // Sends the setup, then lets the reads of the file:// list and images arrive and be handled.
+    // Sends the setup, then lets the reads of the file:// list and images arrive and be handled: until
+    // the icon list can be had, or for a second when it never can.
     static void Send(string data)
     {
         MoreManager.Instance.gameObject.SendMessage("NativeMoreSet", data);
-        for (int i = 0; i < 120; i++) { Thread.Sleep(1); Host.Step(1 / 60f); }
+        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        while (Icons()[0].strPackage == null && clock.ElapsedMilliseconds < 1000) { Thread.Sleep(1); Host.Step(1 / 60f); }
     }
     static void Set(string url, string country = "none", int push = 0) { Send("AOS_PACKAGE|png|" + country + "|" + App + "|" + url + "|1|" + push); }
     static bool Ready() { return MoreManager.Instance.isMoreViewOk(); }
