@@ -121,6 +121,22 @@ public class StartTests
     }
 
     [Fact]
+    public void DebugFrameShowsTheFrameRate()
+    {
+        Consts.MetaInfo.debugFrame = true;
+        try
+        {
+            Game.Start();
+            Game.Run(1f);
+            Assert.Contains(Touch.Screen(), line => line.StartsWith("text FPSDisplayScript: ") && line.EndsWith("(60 fps)"));
+        }
+        finally
+        {
+            Consts.MetaInfo.debugFrame = false;
+        }
+    }
+
+    [Fact]
     public void ResourceManagerServesACachedResourceAgain()
     {
         Game.Start();
