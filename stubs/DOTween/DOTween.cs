@@ -20,7 +20,7 @@ namespace DG.Tweening
     public enum Ease { Linear, InQuad, OutQuad, InOutSine }
     public enum LoopType { Restart, Yoyo, Incremental }
     public enum RotateMode { Fast }
-    public enum PathType { Linear, CatmullRom }
+    public enum PathType { CatmullRom }
 
     public abstract class Tween
     {
@@ -350,55 +350,32 @@ namespace DG.Tweening
             return Rotate(target, endValue, duration, true);
         }
 
-        public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
-        {
-            return Vector(target, duration, () => target.localScale, v => target.localScale = v, endValue);
-        }
-
         public static Tweener DOScale(this Transform target, float endValue, float duration)
         {
-            return target.DOScale(new Vector3(endValue, endValue, endValue), duration);
-        }
-
-        // Shakes the scale towards punch and back, vibrato * duration half-swings (at least 2) fading out,
-        // the backward swings scaled by elasticity; ends on the start scale.
-        public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
-        {
-            return new Tweener(target, duration, tw =>
-            {
-                Vector3 a = target.localScale;
-                int n = Math.Max(2, (int)(vibrato * duration));
-                float el = Mathf.Clamp01(elasticity);
-                return u =>
-                {
-                    float s = (float)Math.Sin(u * n * Math.PI) * (1f - u);
-                    target.localScale = a + punch * (s < 0f ? s * el : s);
-                };
-            });
+            return Vector(target, duration, () => target.localScale, v => target.localScale = v, new Vector3(endValue, endValue, endValue));
         }
 
         // Moves along the path from the current position through every point, at constant speed over the
-        // path's length (CatmullRom: a smooth curve through the points; Linear: straight segments).
-        public static Tweener DOPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear)
+        // path's length (CatmullRom: a smooth curve through the points).
+        public static Tweener DOPath(this Transform target, Vector3[] path, float duration, PathType pathType)
         {
             return new Tweener(target, duration, tw =>
             {
                 List<Vector3> w = new List<Vector3> { target.position };
                 w.AddRange(path);
-                Func<float, Vector3> at = PathCurve(w, pathType == PathType.CatmullRom);
+                Func<float, Vector3> at = PathCurve(w);
                 return u => target.position = at(u);
             });
         }
 
-        static Func<float, Vector3> PathCurve(List<Vector3> w, bool curve)
+        static Func<float, Vector3> PathCurve(List<Vector3> w)
         {
-            int segs = w.Count - 1, res = curve ? 10 : 1, n = segs * res;
+            int segs = w.Count - 1, res = 10, n = segs * res;
             Func<float, Vector3> point = g =>
             {
                 int i = Math.Min((int)g, segs - 1);
                 float s = g - i;
                 Vector3 p0 = w[Math.Max(i - 1, 0)], p1 = w[i], p2 = w[i + 1], p3 = w[Math.Min(i + 2, segs)];
-                if (!curve) return p1 + (p2 - p1) * s;
                 return (p1 * 2f + (p2 - p0) * s + (p0 * 2f - p1 * 5f + p2 * 4f - p3) * (s * s)
                     + (p1 * 3f - p0 - p2 * 3f + p3) * (s * s * s)) * 0.5f;
             };

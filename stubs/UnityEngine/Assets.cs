@@ -16,13 +16,12 @@ namespace UnityEngine
     {
         static readonly (string ext, Type type)[] Kinds =
         {
-            (".json", typeof(TextAsset)), (".txt", typeof(TextAsset)), (".bytes", typeof(TextAsset)),
+            (".json", typeof(TextAsset)), (".txt", typeof(TextAsset)),
             (".prefab", typeof(GameObject)), (".png", typeof(Texture2D)), (".jpg", typeof(Texture2D)),
             (".png", typeof(Sprite)), (".jpg", typeof(Sprite)), (".mat", typeof(Material)), (".wav", typeof(AudioClip)),
         };
         static readonly Dictionary<string, Object> Cache = new Dictionary<string, Object>();
 
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 
         // Unity returns the same asset object for every load of a path; a missing path gives null.
@@ -87,7 +86,6 @@ namespace UnityEngine
     {
         readonly byte[] _bytes;
         internal TextAsset(byte[] bytes) { _bytes = bytes; }
-        public byte[] bytes { get { return _bytes; } }
         public string text { get { return new UTF8Encoding(false).GetString(_bytes).TrimStart('\uFEFF'); } }
     }
 
@@ -175,7 +173,7 @@ namespace UnityEngine
         {
             get
             {
-                if (_playing && !loop && (_clip == null || Time.unscaledTime - _start > _clip.length)) _playing = false;
+                if (_playing && !loop && (_clip == null || Time.realtimeSinceStartup - _start > _clip.length)) _playing = false;
                 return _playing;
             }
         }
@@ -183,7 +181,7 @@ namespace UnityEngine
         public void Play()
         {
             _playing = _clip != null;
-            _start = Time.unscaledTime;
+            _start = Time.realtimeSinceStartup;
         }
 
         public void Stop() { _playing = false; }

@@ -23,7 +23,6 @@ namespace UnityEngine
             set { Component c = this as Component; if (c != null) c.gameObject.name = value; else _name = value; }
         }
 
-        public int GetInstanceID() { return _id; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && destroyed; }
         public override int GetHashCode() { return _id; }
@@ -33,7 +32,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) { return !(a == b); }
         public static implicit operator bool(Object o) { return !Dead(o); }
 
-        internal Object ShallowCopy() { Object o = (Object)MemberwiseClone(); o._id = ++_nextId; return o; }
         internal GameObject Owner { get { return this as GameObject ?? (this as Component)?.gameObject; } }
 
         internal void MarkAsAsset(bool active) { GameObject go = Owner; Host.ChangeActivity(go, () => { go.asset = true; go.self = active; }); }
@@ -42,9 +40,7 @@ namespace UnityEngine
         public static void DestroyImmediate(Object obj) { Host.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target) { GameObject go = target ? target.Owner : null; if (go != null) go.keep = true; }
         public static Object FindObjectOfType(Type type) { return Host.FindOfType(type); }
-        public static T FindObjectOfType<T>() where T : Object { return (T)Host.FindOfType(typeof(T)); }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Host.Clone(original, null, null, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Host.Clone(original, parent, null, null); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
@@ -118,16 +114,13 @@ namespace UnityEngine
             return null;
         }
 
-        public void SendMessage(string methodName) { Send(methodName, false, null); }
-        public void SendMessage(string methodName, object value) { Send(methodName, true, value); }
-
-        void Send(string method, bool hasArg, object value)
+        public void SendMessage(string method, object value)
         {
             if (!activeInHierarchy) return;
             bool any = false;
             foreach (Component c in comps.ToArray())
             {
-                System.Reflection.MethodInfo m = c is MonoBehaviour && !c.destroyed ? Host.FindMethod(c.GetType(), method, hasArg) : null;
+                System.Reflection.MethodInfo m = c is MonoBehaviour && !c.destroyed ? Host.FindMethod(c.GetType(), method, true) : null;
                 if (m == null) continue;
                 any = true;
                 Host.Invoke(c, m, m.GetParameters().Length == 1 ? new[] { value } : null);
@@ -144,8 +137,6 @@ namespace UnityEngine
         public T GetComponent<T>() { return go.GetComponent<T>(); }
         public Component GetComponent(Type type) { return go.GetComponent(type); }
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-        public void SendMessage(string methodName) { go.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component

@@ -18,13 +18,13 @@ namespace UnityEngine
         internal void Deactivate()
         {
             Host.StopRoutines(this, null);
-            if (live) { live = false; Host.Call(this, "OnDisable"); }
+            live = false;
         }
         internal void EnabledChanged()
         {
             if (!awoken || destroyed || !go.activeInHierarchy || enabled == live) return;
             live = enabled;
-            Host.Call(this, live ? "OnEnable" : "OnDisable");
+            if (live) Host.Call(this, "OnEnable");
         }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartRoutine(this, routine, null); }
@@ -36,13 +36,9 @@ namespace UnityEngine
         }
         public void StopCoroutine(IEnumerator routine) { Host.StopRoutines(this, c => c.root == routine); }
         public void StopCoroutine(string methodName) { Host.StopRoutines(this, c => c.method == methodName); }
-        public void StopCoroutine(Coroutine routine) { Host.StopRoutines(this, c => c == routine); }
-        public void StopAllCoroutines() { Host.StopRoutines(this, null); }
     }
 
-    public class YieldInstruction { }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal IEnumerator root;
@@ -55,13 +51,13 @@ namespace UnityEngine
         internal Coroutine() { }
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForEndOfFrame { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -88,7 +84,7 @@ namespace UnityEngine
         }
     }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         internal string scene;
         public bool isDone { get; internal set; }

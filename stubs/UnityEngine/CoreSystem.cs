@@ -14,8 +14,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float timeScale { get; set; } = 1;
-        public static float time { get { return (float)scaled; } }
-        public static float unscaledTime { get { return (float)unscaled; } }
         public static float realtimeSinceStartup { get { return (float)unscaled; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; internal set; }
@@ -27,17 +25,14 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-        public static bool GetMouseButton(int button) { return held.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return down.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return up.Contains(KeyCode.Mouse0 + button); }
     }
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        BackQuote = 96, A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow, LeftShift = 304, Mouse0 = 323, Mouse1, Mouse2,
+        Escape = 27, Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        BackQuote = 96, Q = 113, X = 120, Z = 122, Mouse0 = 323,
     }
 
     public static class Screen
@@ -56,7 +51,7 @@ namespace UnityEngine
         public const int SystemSetting = -2;
     }
 
-    public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23, Spanish = 34, Unknown = 42 }
+    public enum SystemLanguage { English = 10, Japanese = 22, Korean = 23 }
 
     public static class Application
     {
@@ -124,8 +119,6 @@ namespace UnityEngine
         static void Put(string key, object value) { _data[key] = value; _changed = true; }
         public static int GetInt(string key, int defaultValue = 0) { object v; return _data.TryGetValue(key, out v) && v is long l ? (int)l : defaultValue; }
         public static void SetInt(string key, int value) { Put(key, (long)value); }
-        public static string GetString(string key, string defaultValue = "") { object v; return _data.TryGetValue(key, out v) && v is string s ? s : defaultValue; }
-        public static void SetString(string key, string value) { Put(key, value); }
         public static bool HasKey(string key) { return _data.ContainsKey(key); }
         public static void DeleteKey(string key) { _changed |= _data.Remove(key); }
     }

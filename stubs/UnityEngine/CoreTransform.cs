@@ -45,8 +45,6 @@ namespace UnityEngine
         internal Vector3 Lossy { get { return par == null ? ls : Vector3.Scale(par.Lossy, ls); } }
 
         public Vector3 forward { get { return rotation * Vector3.forward; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -62,7 +60,6 @@ namespace UnityEngine
         static Vector3 Div(Vector3 a, Vector3 b) { return new Vector3(Div(a.x, b.x), Div(a.y, b.y), Div(a.z, b.z)); }
 
         public Transform parent { get { return par; } set { SetParent(value, true); } }
-        public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (ReferenceEquals(p, par)) return;
@@ -96,12 +93,10 @@ namespace UnityEngine
         public int childCount { get { return kids.Count; } }
         public IEnumerator GetEnumerator() { return kids.ToArray().GetEnumerator(); }
 
-        public void LookAt(Transform target) { LookAt(target.position); }
-        public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+        public void LookAt(Transform target)
         {
-            Vector3 d = worldPosition - position;
-            if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, worldUp);
+            Vector3 d = target.position - position;
+            if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, Vector3.up);
         }
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {

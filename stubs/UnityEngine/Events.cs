@@ -23,7 +23,6 @@ namespace UnityEngine.Events
         [NonSerialized] List<UnityAction> _runtime;
 
         public void AddListener(UnityAction call) { (_runtime ??= new List<UnityAction>()).Add(call); }
-        public void RemoveListener(UnityAction call) { _runtime?.Remove(call); }
         public void RemoveAllListeners() { _runtime?.Clear(); }
 
         public void Invoke()
@@ -44,11 +43,10 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.EventSystems
 {
-    public interface IEventSystemHandler { }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IDragHandler { void OnDrag(PointerEventData eventData); }
 
     public struct RaycastResult
     {

@@ -1,5 +1,5 @@
 // Stand-in for the Unity player itself (used only by example/ and tests): the object registry, the
-// life cycle and frame loop (Start, FixedUpdate at 0.02 s, Update, coroutines, LateUpdate, camera
+// life cycle and frame loop (Start, FixedUpdate at 0.02 s, Update, coroutines, camera
 // messages, end of frame, pending Destroy, scene activation), the scene table, input and quit.
 using System;
 using System.Collections;
@@ -21,12 +21,10 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string, bool), MethodInfo> _methods = new Dictionary<(Type, string, bool), MethodInfo>();
         static double _fixedTime;
         static bool _quitSent;
-        static Type _camera;
 
         public static bool QuitRequested { get; internal set; }
         public static string ActiveScene { get; private set; }
         public static string LastOpenedUrl { get; internal set; }
-        public static event Action<string> Log;
         public static IEnumerable<GameObject> AllObjects { get { return objects.Where(g => !g.destroyed && !g.InAsset).ToArray(); } }
 
         // Ends the previous run (OnApplicationQuit, PlayerPrefs saved), destroys every scene object, and starts afresh.
@@ -88,7 +86,6 @@ namespace UnityEngine
             RunStarts();
             Each("Update");
             RunRoutines(false);
-            Each("LateUpdate");
             CameraMessages();
             RunRoutines(true);
             while (pendingDestroy.Count > 0)
@@ -111,7 +108,7 @@ namespace UnityEngine
             Input.up.Clear();
         }
 
-        internal static void Print(string text) { Console.WriteLine(text); Log?.Invoke(text); }
+        internal static void Print(string text) { Console.WriteLine(text); }
 
         static void Compact() { objects.RemoveAll(g => g.destroyed); behaviours.RemoveAll(b => b.destroyed); }
 
@@ -133,9 +130,7 @@ namespace UnityEngine
 
         static void CameraMessages()
         {
-            _camera = _camera ?? typeof(Object).Assembly.GetType("UnityEngine.Camera");
-            if (_camera == null) return;
-            MonoBehaviour[] list = behaviours.Where(b => b.live && b.GetComponent(_camera) is Behaviour c && c.enabled).ToArray();
+            MonoBehaviour[] list = behaviours.Where(b => b.live && b.GetComponent<Camera>() is Camera c && c.enabled).ToArray();
             foreach (string message in new[] { "OnPreCull", "OnPreRender", "OnPostRender" })
                 foreach (MonoBehaviour mb in list)
                     if (mb.live) Call(mb, message);
@@ -226,7 +221,6 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb)
                 {
                     StopRoutines(mb, null);
-                    if (mb.live) { mb.live = false; Call(mb, "OnDisable"); }
                     if (mb.awoken) Call(mb, "OnDestroy");
                 }
                 c.go.comps.Remove(c);

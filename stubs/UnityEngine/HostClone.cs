@@ -5,7 +5,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -15,7 +14,6 @@ namespace UnityEngine
         {
             if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original.Owner;
-            if (src == null) { Object o = original.ShallowCopy(); o.name = original.name + "(Clone)"; return o; }
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             GameObject root = CloneTree(src, null, map);
             root.name = src.name + "(Clone)";
@@ -103,8 +101,7 @@ namespace UnityEngine
             }
             if (t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly)
             {
-                object n = t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
-                    ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
+                object n = Activator.CreateInstance(t, true);
                 CopyFields(v, n, t, map, depth + 1);
                 result = n;
                 return true;

@@ -18,9 +18,9 @@ namespace UnityEngine
         static Dictionary<string, Type> _types;
 
         // Builds the tree inactive, binds the fields, then gives the root its "active" state (Awake sees bound fields).
-        public static GameObject Build(string json, Transform parent = null)
+        public static GameObject Build(string json)
         {
-            GameObject root = Make(json, parent, out bool active);
+            GameObject root = Make(json, out bool active);
             root.SetActive(active);
             return root;
         }
@@ -28,16 +28,16 @@ namespace UnityEngine
         // A prefab for Resources.Load: kept inactive and out of the scene; its clones take the layout's active state.
         internal static GameObject BuildAsset(string json)
         {
-            GameObject root = Make(json, null, out bool active);
+            GameObject root = Make(json, out bool active);
             root.MarkAsAsset(active);
             return root;
         }
 
-        static GameObject Make(string json, Transform parent, out bool active)
+        static GameObject Make(string json, out bool active)
         {
             JObject spec = JObject.Parse(json);
             var bindings = new List<(Component, JObject)>();
-            GameObject root = Create(spec, parent, bindings, true);
+            GameObject root = Create(spec, null, bindings, true);
             foreach (var (c, o) in bindings)
                 foreach (JProperty p in o.Properties())
                     if (p.Name != (o["component"] != null ? "component" : "type")) Set(c, p.Name, p.Value, root.transform);
@@ -54,8 +54,7 @@ namespace UnityEngine
             if (isRoot || !((bool?)spec["active"] ?? true)) go.SetActive(false);
             if (parent != null) go.transform.SetParent(parent, false);
 
-            JToken layer = spec["layer"];
-            if (layer != null) go.layer = layer.Type == JTokenType.String ? LayerMask.NameToLayer((string)layer) : (int)layer;
+            if (spec["layer"] != null) go.layer = LayerMask.NameToLayer((string)spec["layer"]);
             if (spec["position"] != null) go.transform.localPosition = (Vector3)Convert(spec["position"], typeof(Vector3), null, null);
             if (spec["euler"] != null) go.transform.localEulerAngles = (Vector3)Convert(spec["euler"], typeof(Vector3), null, null);
             if (spec["scale"] != null) go.transform.localScale = (Vector3)Convert(spec["scale"], typeof(Vector3), null, null);
@@ -64,7 +63,7 @@ namespace UnityEngine
             foreach (JToken c in comps)
             {
                 string type = TypeOf(c);
-                Component comp = type == "RectTransform" || type == "Transform" ? go.transform : go.AddComponent(Resolve(type));
+                Component comp = type == "RectTransform" ? go.transform : go.AddComponent(Resolve(type));
                 if (c is JObject o) bindings.Add((comp, o));
             }
             if (spec["children"] is JArray children)
@@ -113,9 +112,8 @@ namespace UnityEngine
 
         static object Convert(JToken v, Type type, object current, Transform root)
         {
-            if (v.Type == JTokenType.Null) return type.IsValueType ? Activator.CreateInstance(type) : null;
             if (type == typeof(string)) return (string)v;
-            if (type.IsEnum) return v.Type == JTokenType.String ? Enum.Parse(type, (string)v, true) : Enum.ToObject(type, (long)v);
+            if (type.IsEnum) return Enum.Parse(type, (string)v, true);
             if (type.IsPrimitive) return System.Convert.ChangeType(((JValue)v).Value, type, CultureInfo.InvariantCulture);
             if (type == typeof(Vector2) || type == typeof(Vector3) || type == typeof(Color))
             {
@@ -133,7 +131,7 @@ namespace UnityEngine
                 {
                     string m = (string)call["method"];
                     int dot = m.LastIndexOf('.');
-                    GameObject go = (GameObject)Convert(call["target"] ?? "", typeof(GameObject), null, root);
+                    GameObject go = (GameObject)Convert(call["target"], typeof(GameObject), null, root);
                     Component target = go.GetComponent(Resolve(m.Substring(0, dot)));
                     if (target == null) throw new InvalidOperationException("Layout: no " + m.Substring(0, dot) + " on " + go.name);
                     ev.m_PersistentCalls.Add(new PersistentCall { target = target, method = m.Substring(dot + 1) });
@@ -144,12 +142,7 @@ namespace UnityEngine
             {
                 string s = (string)v;
                 object found;
-                if (s.StartsWith("@"))
-                {
-                    bool component = typeof(Component).IsAssignableFrom(type);
-                    Object asset = Resources.Load(s.Substring(1), component ? typeof(GameObject) : type);
-                    found = component && asset != null ? ((GameObject)asset).GetComponent(type) : asset;
-                }
+                if (s.StartsWith("@")) found = Resources.Load(s.Substring(1), type);
                 else
                 {
                     Transform t = s.Length == 0 ? root : root.Find(s);

@@ -55,7 +55,6 @@ namespace UnityEngine
             this.contacts = contacts;
         }
         public GameObject gameObject { get; }
-        public Transform transform { get { return gameObject.transform; } }
         public ContactPoint[] contacts { get; }
     }
 }

@@ -43,9 +43,8 @@ namespace UnityEngine.UI
     public class Selectable : MonoBehaviour
     {
         public bool interactable { get; set; } = true;
-        Image _image;
-        // The target graphic: set by a layout, else the Image on the same object.
-        public Image image { get { return _image != null ? _image : GetComponent<Image>(); } set { _image = value; } }
+        // The target graphic: the Image on the same object.
+        public Image image { get { return GetComponent<Image>(); } }
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -54,7 +53,7 @@ namespace UnityEngine.UI
         public class ButtonClickedEvent : UnityEvent { }
 
         ButtonClickedEvent _onClick = new ButtonClickedEvent();
-        public ButtonClickedEvent onClick { get { return _onClick; } set { _onClick = value; } }
+        public ButtonClickedEvent onClick { get { return _onClick; } }
 
         // A click reaches onClick only on an active, enabled and interactable button, as in Unity.
         public void OnPointerClick(PointerEventData eventData)
