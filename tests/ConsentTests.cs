@@ -54,7 +54,6 @@ public class ConsentTests
         Assert.True(condition(), "timed out waiting for " + what);
     }
 
-    static void Escape() { Host.KeyDown(KeyCode.Escape); Host.Step(1 / 60f); Host.KeyUp(KeyCode.Escape); Host.Step(1 / 60f); }
     static bool Checked(string name) { return GameObject.Find(name).GetComponent<Image>().enabled; }
     static string FirstSceneAfterIntro() { Game.RunUntil(() => Host.ActiveScene != IntroScene.GetScenePath(), 15f, "next scene"); return Host.ActiveScene; }
 
@@ -68,14 +67,14 @@ public class ConsentTests
         Assert.True(Checked("imgAgreeUse"));
         Assert.False(Checked("imgAgreeInfo"));
         Assert.Equal(Agree, Host.ActiveScene);
-        Escape();
+        Game.Key(KeyCode.Escape);
         Assert.True(Host.QuitRequested);
 
         Game.Start(Ko, data: data);
         Assert.Equal(Agree, FirstSceneAfterIntro());
         Touch.Tap("btnAgreeInfo");
         Touch.Tap("btnAgreeUse");
-        Escape();
+        Game.Key(KeyCode.Escape);
         Assert.False(Host.QuitRequested);
         Game.Run(0.8f);
         Assert.Equal(Agree, Host.ActiveScene);
@@ -133,7 +132,7 @@ public class ConsentTests
         {
             Game.Start(En, false);
             Assert.Equal(Gdpr, FirstSceneAfterIntro());
-            if (leave == "Escape") Escape(); else Touch.Tap(leave);
+            if (leave == "Escape") Game.Key(KeyCode.Escape); else Touch.Tap(leave);
             Assert.True(Host.QuitRequested, leave);
         }
     }
@@ -171,7 +170,7 @@ public class ConsentTests
             Touch.Tap("btnGdprNext");
             Assert.False(popup.transform.Find("imgPopup/firstPage").gameObject.activeSelf);
             Assert.True(popup.transform.Find("imgPopup/secondPage").gameObject.activeSelf);
-            Escape();
+            Game.Key(KeyCode.Escape);
             Assert.False(popup.gameObject.activeSelf);
             Assert.False(Host.QuitRequested);
         }

@@ -63,6 +63,15 @@ public static class Game
         return data;
     }
 
+    /// Presses and releases a key (Escape is the phone's back key), a frame each, as the example's `key` does.
+    public static void Key(KeyCode key)
+    {
+        Host.KeyDown(key);
+        Host.Step(1 / 60f);
+        Host.KeyUp(key);
+        Host.Step(1 / 60f);
+    }
+
     public static T View<T>() where T : ViewBase
     {
         return MonoSingleton<UIManager>.Instance.GetView<T>();

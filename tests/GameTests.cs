@@ -186,16 +186,12 @@ public class GameTests
         Assert.False(Car.Find("Body/CameraRoot/LeftCamera").GetComponent<Camera>().enabled);
 
         // The back key asks to leave; no plays on, yes goes to the menu and the camera is saved.
-        Host.KeyDown(KeyCode.Escape);
-        Host.Step(1 / 60f);
-        Host.KeyUp(KeyCode.Escape);
+        Game.Key(KeyCode.Escape);
         Assert.True(Shows("Leave this stage?"));
         Assert.Equal(0, Time.timeScale);
         Touch.Tap("btnNo");
         Assert.Equal(1, Time.timeScale);
-        Host.KeyDown(KeyCode.Escape);
-        Host.Step(1 / 60f);
-        Host.KeyUp(KeyCode.Escape);
+        Game.Key(KeyCode.Escape);
         Touch.Tap("btnYes");
         Game.RunUntil(() => Host.ActiveScene == MainScene.GetScenePath(), 5f, "menu");
         Assert.Equal(0, Main.GetHardWareInfo().cameraType);

@@ -29,14 +29,6 @@ public class MainMenuTests
     static bool Top<T>() where T : ViewBase { return Ui.Views.Last() is T; }
     static string Text(TextList id) { return MonoSingleton<TextManager>.Instance.GetText(id); }
 
-    static void Escape()
-    {
-        Host.KeyDown(KeyCode.Escape);
-        Host.Step(1 / 60f);
-        Host.KeyUp(KeyCode.Escape);
-        Host.Step(1 / 60f);
-    }
-
     [Fact]
     public void MenuShowsTheSavedPlayerAndItsButtonsAskTheNativeSide()
     {
@@ -55,7 +47,7 @@ public class MainMenuTests
         }
         Assert.False(GameObject.Find("btnVideoReward").GetComponent<Button>().interactable); // one video a visit
 
-        Escape();
+        Game.Key(KeyCode.Escape);
         Assert.True(Top<ExitGamePopup>());
         Assert.Equal(Text(TextList.APP_EXIT), Label(Game.View<ExitGamePopup>(), "imgPopup/lblText"));
         Touch.Tap("btnMore");
@@ -64,7 +56,7 @@ public class MainMenuTests
         Assert.True(Top<MainView>());
         Touch.Tap("btnExit");
         Assert.True(Top<ExitGamePopup>());
-        Escape();
+        Game.Key(KeyCode.Escape);
         Assert.Single(Ui.Views);
     }
 
@@ -87,7 +79,7 @@ public class MainMenuTests
         Assert.Equal(700, Player.GetUserGold());
 
         Player.AddGold(5);
-        Escape(); // back calls exit, which refreshes the menu
+        Game.Key(KeyCode.Escape); // back calls exit, which refreshes the menu
         Assert.True(Top<MainView>());
         Assert.Equal("705", Label(Menu, "imgBg/btnGold/lblGold"));
         Touch.Tap("btnShop_r");
@@ -142,7 +134,7 @@ public class MainMenuTests
         Assert.Equal("Achievements: nobody is signed in", LastRequest);
         Touch.Tap("btnLeader");
         Assert.Equal("Leaderboards: nobody is signed in", LastRequest);
-        Escape();
+        Game.Key(KeyCode.Escape);
         Assert.Single(Ui.Views);
 
         Player.signIn = true;
@@ -168,7 +160,7 @@ public class MainMenuTests
 
         Touch.Tap("btnPrivacy");
         Assert.True(Top<GdprPopup>());
-        Escape();
+        Game.Key(KeyCode.Escape);
         Touch.Tap("btnClose");
         Assert.Single(Ui.Views);
 
@@ -211,12 +203,12 @@ public class MainMenuTests
         Game.Run(0.2f);
         Assert.Equal(0, generator.childCount);
 
-        Escape();
+        Game.Key(KeyCode.Escape);
         Game.Run(0.2f);
         Assert.Equal(1, generator.childCount);
         Assert.StartsWith("Particle_Item_", generator.GetChild(0).name);
         Assert.Equal("300", Label(reward, "imgPopup/lblGold"));
-        Escape();
+        Game.Key(KeyCode.Escape);
         Assert.True(ok);
         Assert.Single(Ui.Views);
     }

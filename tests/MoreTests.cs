@@ -146,9 +146,7 @@ public class MoreTests : IDisposable
             Assert.Equal(installed, b._imgGotIt.enabled);
         }
 
-        Host.KeyDown(KeyCode.Escape);
-        Host.Step(1 / 60f);
-        Host.KeyUp(KeyCode.Escape);
+        Game.Key(KeyCode.Escape);
         Game.RunUntil(() => Host.ActiveScene == MainScene.GetScenePath(), 10f, "main scene after Escape");
     }
 

@@ -17,14 +17,6 @@ public class MultiTests
     static Sprite Flag(string nation) { return Resources.Load<Sprite>("Sprites/flag/" + nation); }
     static List<Transform> Areas() { return Map("MissionObject").Cast<Transform>().Where(t => !t.GetComponent<ParkingArea>()._isRotate).ToList(); }
 
-    static void Key(KeyCode key)
-    {
-        Host.KeyDown(key);
-        Host.Step(1 / 60f);
-        Host.KeyUp(key);
-        Host.Step(1 / 60f);
-    }
-
     // From the start to the menu, the day's reward taken.
     static string Menu()
     {
@@ -103,7 +95,7 @@ public class MultiTests
         Assert.Null(Game.View<MultiMatchPopup>());
         Assert.Equal("GameExit", Requests.Last());
         Touch.Tap("btnMulti_r");
-        Key(KeyCode.Escape);
+        Game.Key(KeyCode.Escape);
         Assert.Null(Game.View<MultiMatchPopup>());
         Game.Run(Consts.MetaInfo.multiWaitTime + Consts.MetaInfo.multiStartTime + 1);
         Assert.Equal(MainScene.GetScenePath(), Host.ActiveScene);
@@ -118,7 +110,7 @@ public class MultiTests
         Assert.Contains(Consts.MetaInfo.multiFakeNation, n => flag == Flag(n));
         Assert.Same(Flag("kr"), GameObject.Find("imgFlag1").GetComponent<Image>().sprite);
         Assert.Null(GameObject.Find("MultiMatchPopup/btnExit"));
-        Key(KeyCode.Escape); // named: no way back
+        Game.Key(KeyCode.Escape); // named: no way back
         Assert.NotNull(Game.View<MultiMatchPopup>());
         Play(Consts.MetaInfo.multiStartTime + 5);
         Assert.Equal(GameScene.GetScenePath(), Host.ActiveScene);
@@ -170,7 +162,7 @@ public class MultiTests
         {
             Consts.MetaInfo.debugRecord = true;
             string data = Menu();
-            Key(KeyCode.BackQuote); // no recorded opponent
+            Game.Key(KeyCode.BackQuote); // no recorded opponent
             Assert.Equal(-1, Consts.MetaInfo.multiGhostIndex);
             Touch.Tap("btnStage0"); // stage 1 starts in GM_MULTI: map M01
             Play();
@@ -198,7 +190,7 @@ public class MultiTests
             EndsInTheMenuAskingForARematch();
             Touch.Tap("MultiMatchPopup/btnExit");
             File.Copy(file, shipped, true);
-            Key(KeyCode.Alpha0);
+            Game.Key(KeyCode.Alpha0);
             Consts.RecordCar back = FileManager.Instance.ReadRecordCar(9);
             for (int i = 0; i < drive.Count; i++)
             {
@@ -206,7 +198,7 @@ public class MultiTests
                 Assert.Equal(drive[i].z, back.listPosition[j + i].z, 0.1f);
                 Assert.Equal(1.25f + 1.2f * (i + 1), back.listEulerAngles[j + i].y, 0.1f);
             }
-            Key(KeyCode.Alpha2);
+            Game.Key(KeyCode.Alpha2);
             Assert.Equal(230, FileManager.Instance.ReadRecordCar(1).length);
 
             // The next save takes the next free number.
@@ -235,7 +227,7 @@ public class MultiTests
         Game.Run(Consts.MetaInfo.multiWaitTime + 1);
         Assert.Equal("Searching...", Label("lblName2"));
         Assert.Equal(sent, Requests.Count);
-        Key(KeyCode.Escape);
+        Game.Key(KeyCode.Escape);
         Assert.Null(Game.View<MultiMatchPopup>());
 
         // A real match's map is kept.

@@ -94,10 +94,7 @@ public class StartTests
     {
         Game.StartAt(MainScene.GetScenePath());
         Assert.True(MonoSingleton<UIManager>.Instance.IsTopView(EveryDayPopup.GetViewName()));
-        Host.KeyDown(KeyCode.Escape);
-        Host.Step(1 / 60f);
-        Host.KeyUp(KeyCode.Escape);
-        Host.Step(1 / 60f);
+        Game.Key(KeyCode.Escape);
 
         Assert.True(MonoSingleton<UIManager>.Instance.IsTopView(MainView.GetViewName()));
         Assert.Single(MonoSingleton<UIManager>.Instance.Views);
