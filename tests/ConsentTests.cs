@@ -5,7 +5,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -27,10 +26,7 @@ public class ConsentTests
 
         public CountryServer()
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            Url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/country/";
-            probe.Stop();
+            Url = Game.LocalUrl() + "country/";
             _listener.Prefixes.Add(Url);
             _listener.Start();
             Task.Run(async () => { try { while (true) Reply(await _listener.GetContextAsync()); } catch (Exception) { } });

@@ -14,6 +14,16 @@ public static class Game
 {
     public const string NoServer = "http://127.0.0.1:9/country";
 
+    /// An address on this machine at a port that is free now, for a server the test starts.
+    public static string LocalUrl()
+    {
+        System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        string url = "http://127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port + "/";
+        probe.Stop();
+        return url;
+    }
+
     public static string NewDataPath()
     {
         string path = Path.Combine(Path.GetTempPath(), "parking-tests", Guid.NewGuid().ToString("N"));

@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
@@ -37,10 +36,7 @@ public class MoreTests : IDisposable
     // Serves the site folder over HTTP on a free local port.
     void Serve()
     {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        _base = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-        probe.Stop();
+        _base = Game.LocalUrl();
         _http = new HttpListener();
         _http.Prefixes.Add(_base);
         _http.Start();

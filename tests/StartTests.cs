@@ -67,8 +67,8 @@ public class StartTests
     {
         using (HttpListener server = new HttpListener())
         {
-            int port = 20000 + (int)(System.DateTime.Now.Ticks % 20000);
-            server.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            string url = Game.LocalUrl();
+            server.Prefixes.Add(url);
             server.Start();
             server.BeginGetContext(result =>
             {
@@ -80,7 +80,7 @@ public class StartTests
                 context.Response.Close();
             }, null);
 
-            Game.Start("en_US.UTF-8", consent: false, gdprUrl: "http://127.0.0.1:" + port + "/country");
+            Game.Start("en_US.UTF-8", consent: false, gdprUrl: url + "country");
             Host.Step(1 / 60f);
             Assert.True(GdprManager.Instance.isGdprIpChecking);
             Game.RunUntil(() => !GdprManager.Instance.isGdprIpChecking, 5f, "country check", realTime: true);
