@@ -52,6 +52,7 @@ public class GdprScene : MonoBehaviour
                 else if (GdprManager.Instance.isGdprPopOn)
                 {
                     _loadingPanel.SetActive(false);
+                    yield break;
                 }
                 else
                 {

@@ -120,6 +120,7 @@ public class ConsentTests
         Touch.Tap("btnDetail");
         Assert.Equal(Consts.MetaInfo.gdprPrivacyUrl, Host.LastOpenedUrl);
         Touch.Tap("btnAgree");
+        Assert.Single(MonoSingleton<UIManager>.Instance.Views, view => view != null && view is LoadingPopup); // Main is loaded once
         Game.RunUntil(() => Host.ActiveScene == Main, 2f, "main scene");
         Game.Start(En, false, data);
         Assert.Equal(Main, FirstSceneAfterIntro());
