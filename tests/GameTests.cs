@@ -48,7 +48,7 @@ public class GameTests
         Game.RunUntil(() => Game.View<CameraMovePopup>() != null, 10f, "fly-over");
 
         Assert.Equal(6, Map("Plane").Cast<Transform>().Count(t => t.name == "Ground"));
-        Assert.Equal(10, Map("Object").childCount);
+        Assert.Equal(11, Map("Object").childCount);
         Assert.Equal(2, Map("MissionObject").childCount);
         Assert.Equal(4, Car.GetChild(0).GetChild(3).childCount);
         Assert.NotNull(Car.GetChild(0).GetChild(3).GetComponent<Renderer>());
@@ -297,6 +297,7 @@ public class GameTests
         Assert.True(Ui("imgIn").gameObject.activeSelf);
 
         Send("Object/Item_Star 1", "OnTriggerEnter", Corner(0));
+        Send("Object/Item_Star 2", "OnTriggerEnter", Corner(0));
         Send("Object/Item_Coin 1", "OnTriggerEnter", Corner(0));
         Touch.Drag("btnGear", 0, 100); // P finishes the area
         Assert.Null(Map("MissionObject/ParkingArea 1"));
@@ -314,14 +315,14 @@ public class GameTests
         Game.RunUntil(() => Game.View<RewardPopup>() != null, 1f, "the reward");
         Assert.True(Shows("Stage clear!"));
         Assert.True(Shows("10"));
-        Assert.Equal(2, Main.GetStageStar(2));
+        Assert.Equal(3, Main.GetStageStar(2));
         Assert.Equal(gold + 10, Main.GetUserGold());
         Assert.Contains("Achievement STAGE1 100", MonoSingleton<AdaptManager>.Instance.requests);
-        Assert.Contains("Leaderboard STAR 3", MonoSingleton<AdaptManager>.Instance.requests);
+        Assert.Contains("Leaderboard STAR 4", MonoSingleton<AdaptManager>.Instance.requests);
         Touch.Tap("btnYes2");
         Game.RunUntil(() => Host.ActiveScene == MainScene.GetScenePath(), 5f, "menu");
         Game.Run(0.5f);
-        Assert.True(Shows("3 / 18") && Shows((gold + 10).ToString()));
-        Assert.Contains("\"starList\":[1,2]", File.ReadAllText(Path.Combine(data, "Json", "userInfo.json")));
+        Assert.True(Shows("4 / 18") && Shows((gold + 10).ToString()));
+        Assert.Contains("\"starList\":[1,3]", File.ReadAllText(Path.Combine(data, "Json", "userInfo.json")));
     }
 }
