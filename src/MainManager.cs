@@ -12,7 +12,7 @@ public class MainManager : MonoSingleton<MainManager> {
     private int adsFullPoint;
     private int socialMedia;
     private bool adsVideoReady1 = true;
-    private bool adsVideoReady2 = true;
+    private bool adsVideoReady2;
     public List<string> InAppPriceList = new List<string>(){"buy", "buy", "buy", "buy", "buy", "buy"};
     public bool signIn;
 
@@ -44,12 +44,6 @@ public class MainManager : MonoSingleton<MainManager> {
         InitUserInfo();
 
         InitHardInfo();
-
-        if (isFirstTime)
-        {
-            WriteUserInfo();
-            WriteHardInfo();
-        }
 
         AudioManager.Instance.SetVolumeBGM(_hardInfo.sound_bgm ? 1f : 0);
         AudioManager.Instance.SetVolumeSFX(_hardInfo.sound_eff ? 1f : 0);

@@ -37,7 +37,8 @@ public class MainMenuTests
         Assert.Equal("700", Label(Menu, "imgBg/btnGold/lblGold"));
         Assert.Equal("6 / 18", Label(Menu, "imgBg/imgStar/lblStar"));
 
-        string[,] asks = { { "btnVideoReward", "RewardAd: no ad to show" }, { "btnShare_l", "Share" },
+        Assert.False(GameObject.Find("btnVideoReward").GetComponent<Button>().interactable); // the ad side reports no second video ready
+        string[,] asks = { { "btnShare_l", "Share" },
             { "btnAchieve_l", "Achievements: nobody is signed in" }, { "btnLeader_l", "Leaderboards: nobody is signed in" },
             { "btnMore_l", "MoreGame: store page" } };
         for (int i = 0; i < asks.GetLength(0); i++)
@@ -45,7 +46,6 @@ public class MainMenuTests
             Touch.Tap(asks[i, 0]);
             Assert.Equal(asks[i, 1], LastRequest);
         }
-        Assert.False(GameObject.Find("btnVideoReward").GetComponent<Button>().interactable); // one video a visit
 
         Game.Key(KeyCode.Escape);
         Assert.True(Top<ExitGamePopup>());

@@ -127,7 +127,7 @@ public class MoreTests : IDisposable
     {
         string url = List(Packs(12));
         Start(url, _data);
-        Game.RunUntil(() => Host.ActiveScene == MainScene.GetScenePath(), 15f, "main scene on the first run", realTime: true);
+        Game.RunUntil(() => File.Exists(Path.Combine(_data, "Json", "userInfo.json")), 15f, "the menu's daily reward on the first run", realTime: true);
         Start(url, _data);
         Game.RunUntil(() => Host.ActiveScene == More, 15f, "More scene on a later run", realTime: true);
 

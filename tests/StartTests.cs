@@ -15,7 +15,7 @@ public class StartTests
     {
         string data = Game.StartAt(MainScene.GetScenePath());
         Assert.True(MonoSingleton<MainManager>.Instance.isFirstTime);
-        foreach (string file in new[] { "userInfo.json", "hardwareInfo.json", "uuid" })
+        foreach (string file in new[] { "userInfo.json", "uuid" }) // the menu's daily reward saves the player
         {
             Assert.True(File.Exists(Path.Combine(data, "Json", file)), file);
         }
