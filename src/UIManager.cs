@@ -25,8 +25,22 @@ public class UIManager : MonoSingleton<UIManager>
     {
         string viewName = (string)typeof(T).GetMethod("GetViewName", BindingFlags.Public | BindingFlags.Static).Invoke(null, null);
 
-        GameObject obj = Instantiate(ResourceManager.Instance.Load("Prefabs/UI/" + viewName) as GameObject, uiRootTransform);
-        obj.name = viewName;
+        GameObject obj = null;
+        foreach (Transform child in uiRootTransform)
+        {
+            if (child.name == viewName && !child.gameObject.activeSelf)
+            {
+                obj = child.gameObject;
+                obj.SetActive(true);
+                break;
+            }
+        }
+
+        if (obj == null)
+        {
+            obj = Instantiate(ResourceManager.Instance.Load("Prefabs/UI/" + viewName) as GameObject, uiRootTransform);
+            obj.name = viewName;
+        }
 
         T view = obj.GetComponent<T>();
         view._viewName = viewName;

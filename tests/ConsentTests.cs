@@ -4,6 +4,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading;
@@ -171,6 +172,7 @@ public class ConsentTests
             Assert.False(popup.gameObject.activeSelf);
             Assert.False(Host.QuitRequested);
         }
+        Assert.Single(ui.uiRootTransform.Cast<Transform>(), t => t.name == GdprPopup.GetViewName()); // shown again, not copied
         ui.Show<GdprPopup>();
         Touch.Tap("btnGdprNext");
         Touch.Tap("btnGdprDetail");

@@ -105,15 +105,15 @@ public class StartTests
     {
         Game.Start();
         Host.Step(1 / 60f);
-        LoadingPopup kept = MonoSingleton<UIManager>.Instance.Show<LoadingPopup>();
+        LoadingPopup popup = MonoSingleton<UIManager>.Instance.Show<LoadingPopup>();
         MonoSingleton<UIManager>.Instance.Hide(LoadingPopup.GetViewName(), false);
-        LoadingPopup destroyed = MonoSingleton<UIManager>.Instance.Show<LoadingPopup>();
-        Assert.True(MonoSingleton<UIManager>.Instance.IsTopView(LoadingPopup.GetViewName()));
+        Assert.False(popup.gameObject.activeSelf);
+        Assert.Same(popup, MonoSingleton<UIManager>.Instance.Show<LoadingPopup>()); // shown again, not copied
+        Assert.True(popup.gameObject.activeSelf && MonoSingleton<UIManager>.Instance.IsTopView(LoadingPopup.GetViewName()));
         MonoSingleton<UIManager>.Instance.Hide(LoadingPopup.GetViewName(), true);
         Host.Step(1 / 60f);
 
-        Assert.True(kept != null && !kept.gameObject.activeSelf);
-        Assert.True(destroyed == null);
+        Assert.True(popup == null);
         Assert.True(MonoSingleton<UIManager>.Instance.IsTopView(IntroView.GetViewName()));
     }
 
