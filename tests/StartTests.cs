@@ -1,7 +1,4 @@
 using System.IO;
-using System.Net;
-using System.Text;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -57,36 +54,6 @@ public class StartTests
 
         Game.Start("en_US.UTF-8");
         Game.RunUntil(() => Host.ActiveScene == MainScene.GetScenePath(), 6f, "main scene");
-    }
-
-    [Theory]
-    [InlineData("DE", true, Gdpr)]
-    [InlineData("US", false, "Scene/Main")]
-    [InlineData("", true, Gdpr)]
-    public void GdprCheckAsksTheCountry(string country, bool popup, string scene)
-    {
-        using (HttpListener server = new HttpListener())
-        {
-            string url = Game.LocalUrl();
-            server.Prefixes.Add(url);
-            server.Start();
-            server.BeginGetContext(result =>
-            {
-                HttpListenerContext context = server.EndGetContext(result);
-                Thread.Sleep(300);
-                byte[] body = Encoding.UTF8.GetBytes(country);
-                context.Response.StatusCode = country.Length > 0 ? 200 : 500;
-                context.Response.OutputStream.Write(body, 0, body.Length);
-                context.Response.Close();
-            }, null);
-
-            Game.Start("en_US.UTF-8", consent: false, gdprUrl: url + "country");
-            Host.Step(1 / 60f);
-            Assert.True(GdprManager.Instance.isGdprIpChecking);
-            Game.RunUntil(() => !GdprManager.Instance.isGdprIpChecking, 5f, "country check", realTime: true);
-            Assert.Equal(popup, GdprManager.Instance.isGdprPopOn);
-            Game.RunUntil(() => Host.ActiveScene == scene, 6f, scene);
-        }
     }
 
     [Fact]

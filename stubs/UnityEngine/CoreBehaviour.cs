@@ -34,14 +34,12 @@ namespace UnityEngine
             if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
             return Host.StartRoutine(this, (IEnumerator)m.Invoke(this, null), methodName);
         }
-        public void StopCoroutine(IEnumerator routine) { Host.StopRoutines(this, c => c.root == routine); }
         public void StopCoroutine(string methodName) { Host.StopRoutines(this, c => c.method == methodName); }
     }
 
     public sealed class Coroutine
     {
         internal MonoBehaviour owner;
-        internal IEnumerator root;
         internal string method;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;

@@ -279,7 +279,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
                 return null;
             }
-            Coroutine c = new Coroutine { owner = mb, root = routine, method = method };
+            Coroutine c = new Coroutine { owner = mb, method = method };
             c.stack.Push(routine);
             _routines.Add(c);
             Advance(c);

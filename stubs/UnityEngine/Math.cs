@@ -245,8 +245,6 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random _rng = new System.Random();
-        public static void InitState(int seed) { _rng = new System.Random(seed); }
         public static int Range(int min, int max) { return max > min ? _rng.Next(min, max) : min; }
-        public static float Range(float min, float max) { return min + (max - min) * (float)_rng.NextDouble(); }
     }
 }

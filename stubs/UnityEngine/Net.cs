@@ -47,7 +47,6 @@ namespace UnityEngine
 
         void Fail(string message) { _error = message; _done = true; }
 
-        public bool isDone { get { return _done; } }
         // null on success.
         public string error { get { return _done ? _error : null; } }
         public byte[] bytes { get { return _done && _error == null ? _bytes : new byte[0]; } }
