@@ -104,13 +104,13 @@ public class MessagePopup : ViewBase
 		{
 			MonoSingleton<UIManager>.Instance.Hide(GetViewName(), false);
 			Utils.PlayClickSound("Sounds/SFX/Sn5");
-			_okCallback();
+			_okCallback?.Invoke();
 		}
 		else if(_type == MessagePopupType.MP_TYPE_YESNO)
 		{
 			MonoSingleton<UIManager>.Instance.Hide(GetViewName(), false);
 			Utils.PlayClickSound("Sounds/SFX/Sn6");
-			_noCallback();
+			_noCallback?.Invoke();
 		}
 	}
 
@@ -150,7 +150,7 @@ public class MessagePopup : ViewBase
 		Utils.PlayClickSound("Sounds/SFX/Sn6");
 
 		MonoSingleton<UIManager>.Instance.Hide( GetViewName(), false );
-		_noCallback();
+		_noCallback?.Invoke();
 
 		Debug.Log( "OnClickNo" );
 	}
@@ -164,7 +164,7 @@ public class MessagePopup : ViewBase
 		Utils.PlayClickSound("Sounds/SFX/Sn5");
 
 		MonoSingleton<UIManager>.Instance.Hide( GetViewName(), false );
-		_yesCallback();
+		_yesCallback?.Invoke();
 			
 		Debug.Log( "OnClickYes" );
 	}
@@ -178,7 +178,7 @@ public class MessagePopup : ViewBase
 		Utils.PlayClickSound("Sounds/SFX/Sn5");
 
 		MonoSingleton<UIManager>.Instance.Hide( GetViewName(), false );
-		_okCallback();
+		_okCallback?.Invoke();
 
 		Debug.Log( "OnClickYes2" );
 	}

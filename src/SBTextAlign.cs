@@ -151,7 +151,7 @@ public class SBTextAlign : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 
             // Shift thresholds with a 50-unit margin. With label heights of 100 and 80, posTop is
             // 50 and posBottom is 230, so a position of 240 moves the window down one text and
-            // drops the position to 160.
+            // drops the position by the first text's height to 140.
             float posTop = (_txtLabels[0].sizeDelta.y - SCROLL_SHIFT_OFFSET);
             float posBottom = (_txtLabels[0].sizeDelta.y + _txtLabels[1].sizeDelta.y + SCROLL_SHIFT_OFFSET);
 
@@ -176,8 +176,8 @@ public class SBTextAlign : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
             }
 
             // When the window has moved, the position is taken relative to the old threshold, the
-            // labels are laid out again, and the position is re-based on the new label heights;
-            // one end-of-frame wait follows.
+            // labels are laid out again, and the position is re-based on the new threshold, so the
+            // texts stay where they were on screen; one end-of-frame wait follows.
             if (_applyIndex != _realIndex)
             {
                 if (_applyIndex > _realIndex)
@@ -191,8 +191,8 @@ public class SBTextAlign : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 
                 resetTextBox();
 
-                float newTop = _txtLabels[0].sizeDelta.y;
-                float newBottom = (_txtLabels[0].sizeDelta.y + _txtLabels[1].sizeDelta.y);
+                float newTop = (_txtLabels[0].sizeDelta.y - SCROLL_SHIFT_OFFSET);
+                float newBottom = (_txtLabels[0].sizeDelta.y + _txtLabels[1].sizeDelta.y + SCROLL_SHIFT_OFFSET);
 
                 if (_applyIndex > _realIndex)
                 {

@@ -205,6 +205,20 @@ public class ConsentTests
         Assert.Equal(0f, content.anchoredPosition.y);
         Assert.Equal(first, label0.text);
 
+        // Past the lower threshold the window moves by one text, and the second text stays where it was.
+        Text label1 = content.Find("txtLabel1").GetComponent<Text>();
+        string second = label1.text;
+        float height0 = label0.rectTransform.sizeDelta.y, height1 = label1.rectTransform.sizeDelta.y;
+        content.anchoredPosition = new Vector2(0, height0 + height1 + 60); // as a drag leaves it
+        Host.Step(1 / 60f);
+        Assert.Equal(second, label0.text);
+        Assert.Equal(height1 + 60, content.anchoredPosition.y, 3);
+        Game.Run(1f);
+        content.anchoredPosition = new Vector2(0, height1 - 60); // past the upper threshold: back by one
+        Host.Step(1 / 60f);
+        Assert.Equal(first, label0.text);
+        Assert.Equal(height0 + height1 - 60, content.anchoredPosition.y, 3);
+
         Touch.Drag("content", 0, 400); // pushed up past the window's end: the next texts come in
         Assert.NotEqual(first, label0.text);
         Game.Run(2f);

@@ -64,6 +64,13 @@ public class MainMenuTests
     public void ShopAsksBillingWhichAnswersUnpaidAndClosingRefreshesTheMenu()
     {
         Saved(700, new int[0]);
+        // A message without a callback for the pressed button just closes.
+        Ui.Show<MessagePopup>(new Dictionary<string, object>() { { "type", MessagePopupType.MP_TYPE_YESNO }, { "yes", new Consts.LambdaFunc(() => { }) } });
+        Touch.Tap("btnNo");
+        Ui.Show<MessagePopup>(new Dictionary<string, object>() { { "type", MessagePopupType.MP_TYPE_OK } });
+        Touch.Tap("btnYes2");
+        Assert.Single(Ui.Views);
+
         Touch.Tap("btnGold");
         ShopPopup shop = Game.View<ShopPopup>();
         Assert.True(Top<ShopPopup>());
