@@ -23,6 +23,7 @@ public class MultiMatchPopup : ViewBase
     protected string nation1 = string.Empty;
     protected string name2 = string.Empty;
     protected string nation2 = string.Empty;
+    protected Sequence _searchSequence;
 
     public static string GetViewName()
     {
@@ -32,6 +33,11 @@ public class MultiMatchPopup : ViewBase
     private void Start()
     {
 
+    }
+
+    private void OnDestroy()
+    {
+        _searchSequence.Kill();
     }
 
     protected override void SetChild()
@@ -53,7 +59,8 @@ public class MultiMatchPopup : ViewBase
 
     private void SetChildManually()
     {
-        DOTween.Sequence().Join(
+        _searchSequence.Kill();
+        _searchSequence = DOTween.Sequence().Join(
             DOTween.Sequence()
             .Append(_imgSearch.transform.DOLocalMoveX(_imgSearch.transform.localPosition.x + 20f, 2f).SetEase(Ease.InOutSine))
             .Append(_imgSearch.transform.DOLocalMoveX(_imgSearch.transform.localPosition.x, 2f).SetEase(Ease.InOutSine)))

@@ -84,4 +84,9 @@ public class PatrolCarObject : MonoBehaviour
     {
         
     }
+
+    private void OnDestroy()
+    {
+        _mySequence.Kill();
+    }
 }

@@ -273,6 +273,7 @@ namespace DG.Tweening
         public static T Play<T>(this T t) where T : Tween { if (!t.killed) t.playing = true; return t; }
         public static T Pause<T>(this T t) where T : Tween { t.playing = false; return t; }
         public static bool IsPlaying(this Tween t) { return !t.killed && t.playing; }
+        public static void Kill(this Tween t) { if (t != null) t.Kill(); }
     }
 
     public static class ShortcutExtensions
