@@ -60,6 +60,7 @@ public class AgreeScene : MonoBehaviour
                         MonoSingleton<SceneLoader>.Instance.SceneLoad("VelrovoUtil/MoreManager/MoreScene", 0, GameMode.GM_STAGE, false, null);
                     }
                 }
+                yield break;
             }
         }
     }

@@ -80,6 +80,7 @@ public class GameScene : MonoBehaviour
             {
                 GameObject CreateObj = new GameObject();
                 Instantiate(CreateObj, root.transform).name = startList[i];
+                Destroy(CreateObj);
             }
         }
        

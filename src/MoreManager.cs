@@ -264,6 +264,7 @@ public class MoreManager : MonoBehaviour
         yield return www;
         if (www.error != null)
         {
+            www.Dispose();
             yield break;
         }
 		
@@ -621,8 +622,8 @@ public class MoreManager : MonoBehaviour
     /// <summary>
     /// Downloads one icon and caches it under the same name setMoreJson checked. Every entry whose
     /// stored URL equals this one is switched to the local path and counted. The last download to
-    /// finish, with at least 12 icons, runs package_install_check. A response with no bytes returns
-    /// early, so the count never reaches the total.
+    /// finish, with at least 12 icons, runs package_install_check unless the session is already
+    /// ready. A response with no bytes returns early, so the count never reaches the total.
     /// </summary>
     private IEnumerator iconDownload(string url)
     {
@@ -630,6 +631,7 @@ public class MoreManager : MonoBehaviour
         yield return _www;
         if (_www.bytes.Length == 0)
         {
+            _www.Dispose();
             yield break;
         }
         else
@@ -653,7 +655,7 @@ public class MoreManager : MonoBehaviour
                 }
             }
 
-            if (Instance.m_IconinfoVector.Count == Instance.m_nDownloadIconCnt)
+            if (Instance.m_IconinfoVector.Count == Instance.m_nDownloadIconCnt && !Instance.m_bDownloadDone)
             {
                 if (Instance.m_nDownloadIconCnt >= 12)
                 {
@@ -699,6 +701,7 @@ public class MoreManager : MonoBehaviour
         yield return _www;
         if (_www.bytes.Length == 0)
         {
+            _www.Dispose();
             yield break;
         }
         else
@@ -720,7 +723,7 @@ public class MoreManager : MonoBehaviour
                 }
             }
 
-            if (Instance.m_nDownloadEtcCnt == 6)
+            if (Instance.m_nDownloadEtcCnt == 6 && !Instance.m_bDownloadDone)
             {
                 Instance.package_install_check();
             }
@@ -764,12 +767,14 @@ public class MoreManager : MonoBehaviour
                             texture = new Texture2D(2, 2);
                             if (!texture.LoadImage(data))
                             {
+                                Destroy(texture);
                                 System.IO.File.Delete(g_etcInfo[idx].strfile);
 
                                 g_etcInfo[idx].strfile = string.Empty;
                                 g_etcInfo[idx].nExist = MOBI_EXIST._none_exist;
                                 return;
                             }
+                            Destroy(texture);
                         }
                     }
                     
@@ -799,11 +804,13 @@ public class MoreManager : MonoBehaviour
                             texture = new Texture2D(2, 2);
                             if (!texture.LoadImage(data))
                             {
+                                Destroy(texture);
                                 System.IO.File.Delete(tempIconInfo.strImgfile);
                                 tempIconInfo.strImgfile = string.Empty;
                                 m_IconinfoVector[idx] = tempIconInfo;
                                 return;
                             }
+                            Destroy(texture);
                         }
                     }
                     
