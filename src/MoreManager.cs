@@ -622,8 +622,8 @@ public class MoreManager : MonoBehaviour
     /// <summary>
     /// Downloads one icon and caches it under the same name setMoreJson checked. Every entry whose
     /// stored URL equals this one is switched to the local path and counted. The last download to
-    /// finish, with at least 12 icons, runs package_install_check unless the session is already
-    /// ready. A response with no bytes returns early, so the count never reaches the total.
+    /// finish, with at least 12 icons, runs package_install_check. A response with no bytes returns
+    /// early, so the count never reaches the total.
     /// </summary>
     private IEnumerator iconDownload(string url)
     {
@@ -655,7 +655,7 @@ public class MoreManager : MonoBehaviour
                 }
             }
 
-            if (Instance.m_IconinfoVector.Count == Instance.m_nDownloadIconCnt && !Instance.m_bDownloadDone)
+            if (Instance.m_IconinfoVector.Count == Instance.m_nDownloadIconCnt)
             {
                 if (Instance.m_nDownloadIconCnt >= 12)
                 {
@@ -723,7 +723,7 @@ public class MoreManager : MonoBehaviour
                 }
             }
 
-            if (Instance.m_nDownloadEtcCnt == 6 && !Instance.m_bDownloadDone)
+            if (Instance.m_nDownloadEtcCnt == 6)
             {
                 Instance.package_install_check();
             }
@@ -739,13 +739,15 @@ public class MoreManager : MonoBehaviour
     }
     /// <summary>
     /// Runs after completed downloads but acts only once all six layout images and all icons, at
-    /// least 12, are cached. It loads each file into a throwaway texture to check that it decodes.
+    /// least 12, are cached, and only while the session is not ready yet, so a second download of
+    /// one address keeps the installed marks. It loads each file into a throwaway texture to check
+    /// that it decodes.
     /// A file that fails is deleted and its entry cleared, and the method returns. The session then
     /// stays not ready, and the next fetch downloads that file again.
     /// </summary>
     private void package_install_check()
     {
-        if (m_nDownloadEtcCnt == 6)
+        if (m_nDownloadEtcCnt == 6 && !m_bDownloadDone)
         {
             if (m_nDownloadIconCnt == m_IconinfoVector.Count)
             {
