@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using JsTween;
+using DG;
 using DG.Tweening;
 
 public class MessagePopup : ViewBase
