@@ -104,7 +104,7 @@ public class Consts
         public static List<int> ContinueGoldList = new List<int>() { 100, 200, 300 };
         public static List<int> ReviewStageList = new List<int>() { 2, 5 };
         public static int TimeRewardGold = 100;
-        public static double timeRewarDealyTime = 4 * 60 * 60;
+        public static double timeRewardDelayTime = 4 * 60 * 60;
 
         public static List<int> adsFullAddPointList = new List<int>() { 1, 2, 3 };
         public static int adsFullShowPoint = 5;

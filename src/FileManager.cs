@@ -39,25 +39,25 @@ public class FileManager : MonoSingleton<FileManager> {
 
     public Consts.HardWareInfo ReadHardInfo()
     {
-        Consts.HardWareInfo userInfo = null;
+        Consts.HardWareInfo hardInfo = null;
 
         string json = FileManager.Instance.ReadFile("/Json/hardwareInfo.json");
 
         if (!string.IsNullOrEmpty(json))
         {
-            userInfo = JsonUtility.FromJson<Consts.HardWareInfo>(json);
+            hardInfo = JsonUtility.FromJson<Consts.HardWareInfo>(json);
         }
         else
         {
-            userInfo = new Consts.HardWareInfo();
+            hardInfo = new Consts.HardWareInfo();
         }
 
-        return userInfo;
+        return hardInfo;
     }
 
-    public void WriteHardInfo(Consts.HardWareInfo userInfo)
+    public void WriteHardInfo(Consts.HardWareInfo hardInfo)
     {
-        string json = JsonUtility.ToJson(userInfo);
+        string json = JsonUtility.ToJson(hardInfo);
 
         FileManager.Instance.WriteFile(json, "/Json/hardwareInfo.json");
     }
@@ -113,17 +113,17 @@ public class FileManager : MonoSingleton<FileManager> {
 
         string json = JsonUtility.ToJson(recordCar);
 
-        int i2 = 0;
+        int recordIndex = 0;
         string fileName;
         while( true )
         {
-            fileName = "/Json/recordData/"+index+"_" + i2 + ".json";
+            fileName = "/Json/recordData/"+index+"_" + recordIndex + ".json";
             string readJson = FileManager.Instance.ReadFile(fileName);
             if(string.IsNullOrEmpty(readJson))
             {
                 break;
             }
-            i2++;
+            recordIndex++;
         }
         FileManager.Instance.WriteFile(json, fileName);
     }

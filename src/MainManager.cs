@@ -132,42 +132,42 @@ public class MainManager : MonoSingleton<MainManager> {
 
         if(type == 0 || type == -1)
         {
-            int stageCleaerCount = _userInfo.starList.Count;
+            int stageClearCount = _userInfo.starList.Count;
 
-            if(stageCleaerCount >= 1)
+            if(stageClearCount >= 1)
             {
                 AdaptManager.Instance.SendAchievementRecode(Consts.ACHIEVEMENT.STAGE1, 100);
             }
-            if(stageCleaerCount >= 10)
+            if(stageClearCount >= 10)
             {
                 AdaptManager.Instance.SendAchievementRecode(Consts.ACHIEVEMENT.STAGE10, 100);
             }
-            if(stageCleaerCount >= 50)
+            if(stageClearCount >= 50)
             {
                 AdaptManager.Instance.SendAchievementRecode(Consts.ACHIEVEMENT.STAGE50, 100);
             }
-            if(stageCleaerCount >= 100)
+            if(stageClearCount >= 100)
             {
                 AdaptManager.Instance.SendAchievementRecode(Consts.ACHIEVEMENT.STAGE100, 100);
             }
-            if(stageCleaerCount >= 200)
+            if(stageClearCount >= 200)
             {
                 AdaptManager.Instance.SendAchievementRecode(Consts.ACHIEVEMENT.STAGE200, 100);
             }
-            if(stageCleaerCount >= 300)
+            if(stageClearCount >= 300)
             {
                 AdaptManager.Instance.SendAchievementRecode(Consts.ACHIEVEMENT.STAGE300, 100);
             }
-            if(stageCleaerCount >= 400)
+            if(stageClearCount >= 400)
             {
                 AdaptManager.Instance.SendAchievementRecode(Consts.ACHIEVEMENT.STAGE400, 100);
             }
-            if(stageCleaerCount >= 500)
+            if(stageClearCount >= 500)
             {
                 AdaptManager.Instance.SendAchievementRecode(Consts.ACHIEVEMENT.STAGE500, 100);
             }
 
-            AdaptManager.Instance.SendAchievementRecode(Consts.ACHIEVEMENT.STAGE600, stageCleaerCount);
+            AdaptManager.Instance.SendAchievementRecode(Consts.ACHIEVEMENT.STAGE600, stageClearCount);
         }
 
         if(type == 1 || type == -1)
@@ -237,8 +237,8 @@ public class MainManager : MonoSingleton<MainManager> {
         if(type == 0 || type == -1)
         {
             //별
-            int stageClearCount = GetTotalStar();
-            AdaptManager.Instance.SendLeaderboardRecode(Consts.LEADERBOARD.STAR, stageClearCount);
+            int totalStar = GetTotalStar();
+            AdaptManager.Instance.SendLeaderboardRecode(Consts.LEADERBOARD.STAR, totalStar);
         }
 
         if(type == 1 || type == -1)
@@ -645,7 +645,7 @@ public class MainManager : MonoSingleton<MainManager> {
         
         double diff = (now - compTime).TotalSeconds;
 
-        if(diff > Consts.MetaInfo.timeRewarDealyTime)
+        if(diff > Consts.MetaInfo.timeRewardDelayTime)
         {
             return true;
         }

@@ -95,7 +95,7 @@ public class MessagePopup : ViewBase
 			_okCallback = options[ "ok" ] as Consts.LambdaFunc ;
 		}
 
-		Refrehs();	
+		Refresh();	
 	}
 
 	public override void BackKeyAction()
@@ -114,7 +114,7 @@ public class MessagePopup : ViewBase
 		}
 	}
 
-	protected void Refrehs()
+	protected void Refresh()
 	{
 		if ( _midAds )
 		{

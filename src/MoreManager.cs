@@ -394,8 +394,8 @@ public class MoreManager : MonoBehaviour
         }
         string[] _cDeny = strdeny.Split('|');
 
-        bool isInstallCheck = !(strdeny.Equals("empty") || string.IsNullOrEmpty(strdeny));
-        if (isInstallCheck)
+        bool isDenyCheck = !(strdeny.Equals("empty") || string.IsNullOrEmpty(strdeny));
+        if (isDenyCheck)
         {
             for (int idx = 0; idx < _cDeny.Length; idx++)
             {
@@ -467,8 +467,8 @@ public class MoreManager : MonoBehaviour
         string strbundle = string.Empty;
         string strimgfile = string.Empty;
 
-        bool isissue = false;
-        bool isissuedeny = false;
+        bool hasAllowList = false;
+        bool hasDenyList = false;
         bool ispush = false;
 
         // Each PACKAGE entry is read with the key names for the current OS. The iOS bundle key is
@@ -514,12 +514,12 @@ public class MoreManager : MonoBehaviour
 
             // A list counts as set unless it is empty, "empty" or "all", so "all" means no
             // restriction.
-            isissue = !(strallow.Equals("empty") || string.IsNullOrEmpty(strallow) || strallow.Equals("all"));
-            isissuedeny = !(strdeny2.Equals("empty") || string.IsNullOrEmpty(strdeny2) || strdeny2.Equals("all"));
+            hasAllowList = !(strallow.Equals("empty") || string.IsNullOrEmpty(strallow) || strallow.Equals("all"));
+            hasDenyList = !(strdeny2.Equals("empty") || string.IsNullOrEmpty(strdeny2) || strdeny2.Equals("all"));
 
             if (m_strCountry.Length == 0)
             {
-                if (isissue || isissuedeny)
+                if (hasAllowList || hasDenyList)
                 {
                     continue;
                 }
@@ -534,11 +534,11 @@ public class MoreManager : MonoBehaviour
             // alone decides, even if a deny list is also set; otherwise the deny list excludes.
             // Only the first two characters are compared, so country "USA" matches the allow list
             // "US|CA" and "KR" does not, while the deny list "US" drops "USA".
-            if (!isissue && !isissuedeny)
+            if (!hasAllowList && !hasDenyList)
             {
                 ispush = true;
             }
-            else if (isissue)
+            else if (hasAllowList)
             {
                 string[] _allow = strallow.Split('|');
 

@@ -23,8 +23,8 @@ public class PlayerController : MonoBehaviour
     HandleButton handleButton;
     BreakAccelButton breakAccelButton;
     private float crashImmunDistance;
-    private Material _material1;
-    private Material _material2;
+    private Material _normalMaterial;
+    private Material _breakMaterial;
     public void Awake()
     {
         
@@ -33,8 +33,8 @@ public class PlayerController : MonoBehaviour
     {
         string selectedCar = Consts.MetaInfo.playerCarList[MonoSingleton<MainManager>.Instance.GetCarIndex()];
         GameObject tmpObj = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/InGame/Object/" + selectedCar), transform.GetChild(0));
-        _material1 = Resources.Load<Material>("Materials/Cars_Mobile");
-        _material2 = Resources.Load<Material>("Materials/Cars_Mobile_Break");
+        _normalMaterial = Resources.Load<Material>("Materials/Cars_Mobile");
+        _breakMaterial = Resources.Load<Material>("Materials/Cars_Mobile_Break");
         truck_Infos[0].leftWheelMesh = tmpObj.transform.Find("Wheel_Front_L").gameObject;
         truck_Infos[0].rightWheelMesh = tmpObj.transform.Find("Wheel_Front_R").gameObject;
         truck_Infos[1].leftWheelMesh = tmpObj.transform.Find("Wheel_Rear_L").gameObject;
@@ -108,11 +108,11 @@ public class PlayerController : MonoBehaviour
         bool isBack = cursor == 2;
         if (isBreak)
         {
-            transform.GetChild(0).GetChild(3).GetComponent<Renderer>().material = _material2;
+            transform.GetChild(0).GetChild(3).GetComponent<Renderer>().material = _breakMaterial;
         }
         else
         {
-            transform.GetChild(0).GetChild(3).GetComponent<Renderer>().material = _material1;
+            transform.GetChild(0).GetChild(3).GetComponent<Renderer>().material = _normalMaterial;
         }
         if ( isBreak || cursor == 3 || cursor == 1)
         {

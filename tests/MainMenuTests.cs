@@ -191,7 +191,7 @@ public class MainMenuTests
         Game.StartAt(MainScene.GetScenePath(), data: data);
         Assert.Single(Ui.Views);
 
-        double hours = Consts.MetaInfo.timeRewarDealyTime / 3600;
+        double hours = Consts.MetaInfo.timeRewardDelayTime / 3600;
         Saved(0, new int[0], hours - 0.1);
         Assert.Single(Ui.Views);
         Saved(0, new int[0], hours + 0.1);
