@@ -68,7 +68,7 @@ public class CameraMovePopup : ViewBase {
 				   Mathf.Sin(yRot),
 				   Mathf.Sin(xRot) * Mathf.Cos(yRot)) * distance + _cameraTarget.position;
 		   _camera.transform.LookAt(_cameraTarget);
-	   }); ;
+	   });
 	}
 
 	public override void BackKeyAction() {

@@ -143,7 +143,7 @@ public class FileManager : MonoSingleton<FileManager> {
 	public string ReadFile(string path)
 	{
 		string url= Application.persistentDataPath;//这个是路径
-		string retStr = string.Empty;;
+		string retStr = string.Empty;
 		try{
 			//读取文档（不同文档存储方法可能不一样）
 			using (StreamReader sr = File.OpenText(url + path))
@@ -176,7 +176,6 @@ public class FileManager : MonoSingleton<FileManager> {
 
     public List<string> ReadText(Consts.LANGUAGE languageCode)
     {
-        List<string> returnText = new List<string>();
         string json = Resources.Load<TextAsset>("Json/textData").text;
         Consts.TextData textData = JsonUtility.FromJson<Consts.TextData>(json);
         return textData.GetLanguage(languageCode);
@@ -184,7 +183,6 @@ public class FileManager : MonoSingleton<FileManager> {
 
     public List<string> ReadText(string language)
     {
-        List<string> returnText = new List<string>();
         string json = Resources.Load<TextAsset>("Json/textData").text;
         Consts.TextData textData = JsonUtility.FromJson<Consts.TextData>(json);
         return textData.GetLanguage(language);

@@ -56,8 +56,7 @@ public class GameScene : MonoBehaviour
 
         var popup = MonoSingleton<UIManager>.Instance.Show<LoadingPopup>();
 
-        GameObject root = null;
-        root = GameObject.Find("GameRoot");
+        GameObject root = GameObject.Find("GameRoot");
 
         if (root == null)
         {

@@ -30,7 +30,7 @@ public class GearButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler,
 			_imgGear[i].SetActive(i == _cursorIndex);
 
 		}
-		_objCursor.transform.localPosition = new Vector3(29, (float)_listGear[_cursorIndex], 0);
+		_objCursor.transform.localPosition = new Vector3(29, _listGear[_cursorIndex], 0);
 	}
 
 
@@ -109,7 +109,7 @@ public class GearButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler,
 			_imgGear[i].SetActive(i == _cursorIndex);
 		}
 		if (pointerUp) {
-			_objCursor.transform.localPosition = new Vector3(29, (float)_listGear[_cursorIndex], 0);
+			_objCursor.transform.localPosition = new Vector3(29, _listGear[_cursorIndex], 0);
 		}
 	}
 

@@ -22,12 +22,7 @@ public class HandleButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
 		_isHandling = true;
 
 		
-		Rect rect = (MonoSingleton<UIManager>.Instance.uiRootTransform).GetComponent<RectTransform>().rect;
-		float uiWidth = rect.width;
-		float screenWidth = Screen.width;
-
-		float uiHeight = rect.height;
-		float screenHeight = Screen.height;
+		Rect rect = MonoSingleton<UIManager>.Instance.uiRootTransform.GetComponent<RectTransform>().rect;
 
 		Vector2 screenPoint = eventData.position + new Vector2(-Screen.width / 2, -Screen.height / 2);
 		
@@ -56,7 +51,7 @@ public class HandleButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
 			Vector2 screenPoint = eventData.position + new Vector2(-Screen.width / 2, -Screen.height / 2);
 			Vector2 localPoint = new Vector2(transform.position.x, transform.position.y) + new Vector2(-1280 / 2, -720 / 2);
 
-			Rect rect = (MonoSingleton<UIManager>.Instance.uiRootTransform).GetComponent<RectTransform>().rect;
+			Rect rect = MonoSingleton<UIManager>.Instance.uiRootTransform.GetComponent<RectTransform>().rect;
 			Vector2 point = new Vector2(screenPoint.x * rect.width / Screen.width, screenPoint.y * rect.height / Screen.height);
 			Vector2 target = point - localPoint;
 			float angle = Vector2.Angle(_point, target);

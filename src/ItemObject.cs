@@ -41,15 +41,15 @@ public class ItemObject : MonoBehaviour
             }    
         }
         GameObject.Find("GameView").GetComponent<GameView>().GetItem(type, itemIndex);
-        if((int)type == (int)ItemType.coin)
+        if(type == ItemType.coin)
         {
             Instantiate(Resources.Load<GameObject>("Prefabs/Particle/Particle_Item_Coin_Add"), transform.GetChild(0).position, transform.GetChild(0).rotation);
         } 
-        if ((int)type == (int)ItemType.star)
+        if (type == ItemType.star)
         {
             Instantiate(Resources.Load<GameObject>("Prefabs/Particle/Particle_Item_Star_Add"), transform.GetChild(0).position, transform.GetChild(0).rotation);
         }
-        if ((int)type == (int)ItemType.life)
+        if (type == ItemType.life)
         {
             Instantiate(Resources.Load<GameObject>("Prefabs/Particle/Particle_Item_Life_Add"), transform.GetChild(0).position, transform.GetChild(0).rotation);
             Instantiate(Resources.Load<GameObject>("Prefabs/Particle/Particle_Item_Star_Add2"), transform.GetChild(0).position, transform.GetChild(0).rotation);
@@ -75,15 +75,15 @@ public class ItemObject : MonoBehaviour
             }
         }
         GameObject.Find("GameView").GetComponent<GameView>().GetItem(type, itemIndex);
-        if ((int)type == (int)ItemType.coin)
+        if (type == ItemType.coin)
         {
             Instantiate(Resources.Load<GameObject>("Prefabs/Particle/Particle_Item_Coin_Add"), transform.GetChild(0).position, transform.GetChild(0).rotation);
         }
-        if ((int)type == (int)ItemType.star)
+        if (type == ItemType.star)
         {
             Instantiate(Resources.Load<GameObject>("Prefabs/Particle/Particle_Item_Star_Add"), transform.GetChild(0).position, transform.GetChild(0).rotation);
         }
-        if ((int)type == (int)ItemType.life)
+        if (type == ItemType.life)
         {
             Instantiate(Resources.Load<GameObject>("Prefabs/Particle/Particle_Item_Life_Add"), transform.GetChild(0).position, transform.GetChild(0).rotation);
             Instantiate(Resources.Load<GameObject>("Prefabs/Particle/Particle_Item_Star_Add2"), transform.GetChild(0).position, transform.GetChild(0).rotation);

@@ -403,7 +403,7 @@ public class MainManager : MonoSingleton<MainManager> {
             _userInfo.stageGoldList.Add(0);
         }
 
-        if((_userInfo.stageGoldList[stageNum-1] & (int)Mathf.Pow(2f, (float)itemIndex) ) == (int)Mathf.Pow(2f, (float)itemIndex))
+        if((_userInfo.stageGoldList[stageNum-1] & (int)Mathf.Pow(2f, itemIndex) ) == (int)Mathf.Pow(2f, itemIndex))
         {
             canGet = false;
         }
@@ -416,7 +416,7 @@ public class MainManager : MonoSingleton<MainManager> {
         {
             _userInfo.stageGoldList.Add(0);
         }
-        _userInfo.stageGoldList[stageNum-1] = _userInfo.stageGoldList[stageNum-1] | (int)Mathf.Pow(2f, (float)itemIndex);
+        _userInfo.stageGoldList[stageNum-1] = _userInfo.stageGoldList[stageNum-1] | (int)Mathf.Pow(2f, itemIndex);
         WriteUserInfo();
     }
 
@@ -432,15 +432,12 @@ public class MainManager : MonoSingleton<MainManager> {
     
     public int ContinueGold(int continueCount)
     {
-        int returnval = 0;
         if(Consts.MetaInfo.ContinueGoldList.Count <= continueCount)
         {
             continueCount = Consts.MetaInfo.ContinueGoldList.Count-1;
         }
 
-        returnval = Consts.MetaInfo.ContinueGoldList[continueCount];
-
-        return returnval;
+        return Consts.MetaInfo.ContinueGoldList[continueCount];
     }
 
     public bool ContinueGame(int continueCount)
@@ -621,11 +618,8 @@ public class MainManager : MonoSingleton<MainManager> {
 
     public string GetMultiFakeNation()
     {
-        string returnName;
         int nameRandomIndex = Random.Range(0, Consts.MetaInfo.multiFakeNation.Count);
-        returnName = Consts.MetaInfo.multiFakeNation[nameRandomIndex];
-
-        return returnName;
+        return Consts.MetaInfo.multiFakeNation[nameRandomIndex];
     }
 
     public void SetAddScore(int index, int count = 1)

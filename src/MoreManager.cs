@@ -640,7 +640,7 @@ public class MoreManager : MonoBehaviour
             string saveFileName = url.Substring(url.LastIndexOf('/'));
             string filePath = string.Format("{0}{1}", Application.persistentDataPath, saveFileName);
 
-            System.IO.File.WriteAllBytes(Application.persistentDataPath + url.Substring(url.LastIndexOf('/')), bytes);
+            System.IO.File.WriteAllBytes(filePath, bytes);
 
             for (int i = 0; i < Instance.m_IconinfoVector.Count; i++)
             {
@@ -665,7 +665,6 @@ public class MoreManager : MonoBehaviour
         }
 
         _www.Dispose();
-        _www = null;
         yield return null;
     }
 
@@ -710,7 +709,7 @@ public class MoreManager : MonoBehaviour
             string saveFileName = url.Substring(url.LastIndexOf('/'));
             string filePath = string.Format("{0}{1}", Application.persistentDataPath, saveFileName);
 
-            System.IO.File.WriteAllBytes(Application.persistentDataPath + url.Substring(url.LastIndexOf('/')), bytes);
+            System.IO.File.WriteAllBytes(filePath, bytes);
 
             for (int i = 0; i < 6; i++)
             {
@@ -730,7 +729,6 @@ public class MoreManager : MonoBehaviour
         }
 
         _www.Dispose();
-        _www = null;
     }
     public enum MOBI_EXIST
     {
@@ -938,7 +936,7 @@ public class MoreManager : MonoBehaviour
         {
             // Field 6 equal to 1 means push start, which makes the first isMoreViewOk call return
             // false. It is parsed only when the other fields are valid.
-            bool _bPushStart = (int.Parse(_cstrdata[6]) == 1) ? true : false;
+            bool _bPushStart = int.Parse(_cstrdata[6]) == 1;
             Instance.connect_cdn(tempOs, tempImgtype, tempScreen, _cstrdata[3], _cstrdata[2], _cstrdata[4], _bPushStart);
         }
 

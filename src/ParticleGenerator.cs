@@ -29,7 +29,7 @@ public class ParticleGenerator : MonoBehaviour
                 if (viewRect == Rect.zero ||
                     (viewRect != Rect.zero && viewRect.Contains(transform.position)))
                 {
-                    GameObject par = Instantiate(particle, transform);
+                    Instantiate(particle, transform);
                 }
             }
         }

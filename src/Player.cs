@@ -135,10 +135,9 @@ public class PlayerController : MonoBehaviour
         {
             if (wheelPair.steering)
             {
-                WheelCollider wheelAngle = wheelPair.leftWheel;
                 float angleValue = (wheelPair.reverseTurn ? -1 : 1) * steering;
                 wheelPair.rightWheel.steerAngle = angleValue;
-                wheelAngle.steerAngle = angleValue;
+                wheelPair.leftWheel.steerAngle = angleValue;
             }
             if (wheelPair.motor)
             {

@@ -25,12 +25,11 @@ public class SceneLoader : MonoSingleton<SceneLoader>
         }
         AsyncOperation operation = SceneManager.LoadSceneAsync(path);
 
-        LoadingPopup popup = UIManager.Instance.Show<LoadingPopup>();
+        UIManager.Instance.Show<LoadingPopup>();
         Time.timeScale = 0f;
 
         while (!operation.isDone) {
 
-            float progress = Mathf.Clamp01(operation.progress / 0.9f);
             operation.allowSceneActivation = operation.progress > .8;
 
             yield return null;

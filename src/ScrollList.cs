@@ -22,7 +22,7 @@ public class ScrollList : MonoBehaviour, IPointerDownHandler, IPointerUpHandler,
     // Use this for initialization
     void Start()
     {
-        _indexCount = Mathf.CeilToInt((float)MainManager.Instance.GetStageCount() / (float)Consts.MetaInfo.scrollItemCount);
+        _indexCount = Mathf.CeilToInt((float)MainManager.Instance.GetStageCount() / Consts.MetaInfo.scrollItemCount);
         SetObject();
     }
 
@@ -86,7 +86,7 @@ public class ScrollList : MonoBehaviour, IPointerDownHandler, IPointerUpHandler,
             else
             {
                 int clampIndex = Mathf.Clamp(index, 0, _indexCount - 1);
-                float changePos = (float)clampIndex * _itemLength;
+                float changePos = clampIndex * _itemLength;
 
                 if (Mathf.Abs(changePos - _scrollPoint) > 1.0f)
                 {
@@ -279,7 +279,7 @@ public class ScrollList : MonoBehaviour, IPointerDownHandler, IPointerUpHandler,
             if (index >= _indexCount)
                 continue;
 
-            float itemPos = _itemLength * (float)index - _scrollPoint;
+            float itemPos = _itemLength * index - _scrollPoint;
 
             if (itemPos + _itemLength / 2.0f < (-_listLength) / 2.0f)
             {
@@ -304,7 +304,7 @@ public class ScrollList : MonoBehaviour, IPointerDownHandler, IPointerUpHandler,
             if (index >= _indexCount)
                 continue;
 
-            float itemPos = _itemLength * (float)index - _scrollPoint;
+            float itemPos = _itemLength * index - _scrollPoint;
 
             if (itemPos + _itemLength / 2.0f < (-_listLength) / 2.0f)
             {
@@ -328,7 +328,7 @@ public class ScrollList : MonoBehaviour, IPointerDownHandler, IPointerUpHandler,
             if (index >= _indexCount)
                 continue;
 
-            float itemPos = _itemLength * (float)index - _scrollPoint;
+            float itemPos = _itemLength * index - _scrollPoint;
             if (itemPos + _itemLength / 2.0f < (-_listLength) / 2.0f)
             {
                 continue;
@@ -347,10 +347,6 @@ public class ScrollList : MonoBehaviour, IPointerDownHandler, IPointerUpHandler,
 
     private int GetCenterIndex()
     {
-        int retIndex = 0;
-
-        retIndex = Mathf.RoundToInt(_scrollPoint / _itemLength);
-
-        return retIndex;
+        return Mathf.RoundToInt(_scrollPoint / _itemLength);
     }
 }

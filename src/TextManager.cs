@@ -28,8 +28,6 @@ public class TextManager : MonoSingleton<TextManager>
             this.ReadTextData(MainManager.Instance.language);
         }
         
-        string str = _textList[(int)textList];
-
-        return str;
+        return _textList[(int)textList];
     }
 }

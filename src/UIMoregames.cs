@@ -38,9 +38,6 @@ public class UIMoregames : MonoBehaviour
         _MoreEtcImgInfo = new MoreManager.MoreEtcImgInfo();
 
         // 디바이스 기기 및 플레이 모드 따라서 동적 할당
-        float screeenx = Screen.width;
-        float screeeny = Screen.height;
-
         Vector2 screensize = new Vector2(Screen.width, Screen.height);
 
         // Each layout table has two entries indexed by the m_cScreen value: 0 for _row and 1 for
@@ -68,9 +65,6 @@ public class UIMoregames : MonoBehaviour
         float widthratio = screensize.x / _imgBg.mainTexture.width;
         float heightratio = screensize.y / _imgBg.mainTexture.height;
         float baseratio = widthratio < heightratio ? widthratio : heightratio;
-
-        Vector2 textpos;
-        textpos = Vector2.zero;
 
         int cnt = 0;
         // The outer loop counts to cnt_x and the inner loop to cnt_y, and y + x * cnt_x visits
