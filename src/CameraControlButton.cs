@@ -13,7 +13,7 @@ public class CameraControlButton : MonoBehaviour, IPointerDownHandler, IPointerU
 	GearButton _btnGear;
 
 	float yRot = 0.90757126f;
-	float xRot = -(5 * 3.1415926535f / 10);
+	float xRot = -(5 * Mathf.PI / 10);
 	float distance = 10;
 	int type = 1;
 	
@@ -76,7 +76,7 @@ public class CameraControlButton : MonoBehaviour, IPointerDownHandler, IPointerU
 		type = 1;
 		_cameraTracking.SetImmidiatly(false);
 		yRot = -targetPos.y / 1000+0.90757126f;
-		xRot = -targetPos.x / 500- (5 * 3.1415926535f / 10);
+		xRot = -targetPos.x / 500- (5 * Mathf.PI / 10);
 		SetCameraTransform();
 	}
 	

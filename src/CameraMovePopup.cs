@@ -17,7 +17,7 @@ public class CameraMovePopup : ViewBase {
 	protected Consts.LambdaFunc _exitCallback;
 
 	float yRot = 0.90757126f;
-	float xRot = -(5 * 3.1415926535f / 10);
+	float xRot = -(5 * Mathf.PI / 10);
 	float distance = 30;
 
 	public static string GetViewName() { return "CameraMovePopup"; }

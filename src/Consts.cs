@@ -52,7 +52,7 @@ public class Consts
         public bool isAgreeKr;
         public int cameraType = 1;
         public float cameraYRot = 0.90757126f;
-        public float cameraXRot = -(5 * 3.1415926535f / 10);
+        public float cameraXRot = -(5 * Mathf.PI / 10);
     }
 
     [Serializable]
