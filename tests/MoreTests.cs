@@ -1,5 +1,5 @@
 /*
- * More games (issue 7): the native side's setup at start, the More scene, MoreButton, and the rules
+ * More games: the native side's setup at start, the More scene, MoreButton, and the rules
  * of MoreManager's list, fetch and cache. The list and its images are files in a temp folder, served
  * by file:// addresses or by an HttpListener on 127.0.0.1. Entries that a rule must drop point to
  * images that are not served, so keeping one would leave the screen not ready.
